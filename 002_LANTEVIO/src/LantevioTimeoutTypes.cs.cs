@@ -1,0 +1,10 @@
+namespace LANTEVIO
+{
+	public enum LantevioTimeoutTypes
+	{
+		UNKNOWN,
+
+		Ethernet_Timeout,
+		RDM_GetSetTimeout
+	}
+}

@@ -1,0 +1,23 @@
+using CommonLibrary;
+
+namespace LANTEVIO
+{
+    static class T_FirmwareExpert
+    {
+        internal static double MinimumFirmwareVersion = 20190415;
+        internal static double MaximumFirmwareVersion = 20190415;
+
+        /// <summary>
+        /// Minimum and maximum are equal, so only that one version counts as compatible.
+        /// </summary>
+        internal static VersionCompatibility CheckCompatibility(double firmwareVersion)
+        {
+            if (firmwareVersion >= MinimumFirmwareVersion && firmwareVersion <= MaximumFirmwareVersion)
+                return VersionCompatibility.COMPATIBLE;
+            if (firmwareVersion < MinimumFirmwareVersion)
+                return VersionCompatibility.NEED_FIRMWARE_UPDATE;
+            // Any version above the maximum is reported as NEED_MC_LITE_UPDATE.
+            return VersionCompatibility.NEED_MC_LITE_UPDATE;
+        }
+    }
+}
