@@ -101,7 +101,7 @@ namespace LANTEVIO
         /// <summary>
         /// A port with no DMX mode selected, or port zero, is invalid.
         /// </summary>
-        public bool IsValid { get { return DmxSource != DmxModes.DMX_MODE_NONE && PortNumber != 0; } }
+        public bool IsValid { get { return DmxSource != DmxModes.UNASSIGNED && PortNumber != 0; } }
     }
 
     internal struct DonglePortSettingValue_ArtnetUniverseNumber : IValidatableValues, IPortNumber
@@ -172,8 +172,8 @@ namespace LANTEVIO
                 // EncryptionChallenge1 is dereferenced without a null check, so reading IsValid on
                 // a default struct throws NullReferenceException instead of returning false.
                 return DesiredProtocolVersion > 0
-                    && DeviceBrand != LantevioDeviceBrands.LANTEVIO_DEVICE_BRANDS_NONE
-                    && ModelName != DongleModels.DONGLE_MODEL_NONE
+                    && DeviceBrand != LantevioDeviceBrands.UNKNOWN
+                    && ModelName != DongleModels.UNKNOWN
                     && FirmwareVersion > 0
                     && SerialNumber != ""
                     && EncryptionChallenge1.Length == 15;
@@ -214,7 +214,7 @@ namespace LANTEVIO
             {
                 // Port numbers are 1-based here; zero marks an unset port and fails validation.
                 if (PortNumber == 0) return false;
-                if (Command == LantevioOverTcpCommands.LANTEVIO_TCP_COMMAND_NONE) return false;
+                if (Command == LantevioOverTcpCommands.UNKNOWN) return false;
                 // RDM and DMX value commands must carry a non-empty payload; every other command
                 // must carry none, so a stray payload on any other command makes the packet
                 // invalid.
@@ -271,7 +271,7 @@ namespace LANTEVIO
         /// DeviceBrand and FriendlyName are not required for an announce to be valid; a null
         /// SerialNumber passes the empty-string check.
         /// </summary>
-        public bool IsValid { get { return ModelName != DongleModels.DONGLE_MODEL_NONE && FirmwareVersion != 0 && SerialNumber != "" && IpAddress != null; } }
+        public bool IsValid { get { return ModelName != DongleModels.UNKNOWN && FirmwareVersion != 0 && SerialNumber != "" && IpAddress != null; } }
     }
 
     internal struct DatagramValue_Lantevio2Announce : IValidatableValues
@@ -287,6 +287,6 @@ namespace LANTEVIO
         /// <summary>
         /// Same rules as the first announce, plus a subnet mask is required.
         /// </summary>
-        public bool IsValid { get { return ModelName != DongleModels.DONGLE_MODEL_NONE && FirmwareVersion != 0 && SerialNumber != "" && IpAddress != null && SubnetMask != null; } }
+        public bool IsValid { get { return ModelName != DongleModels.UNKNOWN && FirmwareVersion != 0 && SerialNumber != "" && IpAddress != null && SubnetMask != null; } }
     }
 }

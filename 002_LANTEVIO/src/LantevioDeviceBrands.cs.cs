@@ -9,5 +9,6 @@ namespace LANTEVIO
 
 		ETHERLIGHT,
 		WIRELESS_DMX,
+		TITLE,
 	}
 }

@@ -15,9 +15,9 @@ namespace LANTEVIO
             if (firmwareVersion >= MinimumFirmwareVersion && firmwareVersion <= MaximumFirmwareVersion)
                 return VersionCompatibility.COMPATIBLE;
             if (firmwareVersion < MinimumFirmwareVersion)
-                return VersionCompatibility.NEED_FIRMWARE_UPDATE;
-            // Any version above the maximum is reported as NEED_MC_LITE_UPDATE.
-            return VersionCompatibility.NEED_MC_LITE_UPDATE;
+                return VersionCompatibility.TOO_OLD;
+            // Any version above the maximum is reported as TOO_NEW.
+            return VersionCompatibility.TOO_NEW;
         }
     }
 }

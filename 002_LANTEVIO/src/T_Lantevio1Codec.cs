@@ -568,11 +568,11 @@ namespace LANTEVIO
             {
                 switch (modelName_)
                 {
-                    case DongleModels.D1_D2:
+                    case DongleModels.D1: case DongleModels.D2:
                         var D1D2Info = DecodeDongleInfoForDModels(input_);
 
                         return D1D2Info;
-                    case DongleModels.D3_D4:
+                    case DongleModels.ETH_D4:
                         var D3D4Info = DecodeDongleInfoForDModels(input_);
 
                         return D3D4Info;
@@ -929,37 +929,37 @@ namespace LANTEVIO
             switch (userMode1)
             {
                 case 0: 
-                    DmxModesInPortToDisplay.Add(1, DmxModes.NoMode);
+                    DmxModesInPortToDisplay.Add(1, DmxModes.DMX_OFF);
                     break;
                 case 1:
-                    DmxModesInPortToDisplay.Add(1, DmxModes.Dmx512In);
+                    DmxModesInPortToDisplay.Add(1, DmxModes.DMX_INPUT);
                     break;
                 case 2:
-                    DmxModesInPortToDisplay.Add(1, DmxModes.Dmx512Out);
+                    DmxModesInPortToDisplay.Add(1, DmxModes.LANTEVIO_TO_DMX);
                     break;
                 case 3:
-                    DmxModesInPortToDisplay.Add(1, DmxModes.Dmx512Bi);
+                    DmxModesInPortToDisplay.Add(1, DmxModes.LANTEVIO_TO_DMX);
                     break;
-                default: DmxModesInPortToDisplay.Add(1, DmxModes.Unknown);   
+                default: DmxModesInPortToDisplay.Add(1, DmxModes.UNKNOWN);   
                     break;
             }
 
             switch (userMode2)
             {
                 case 0:
-                    DmxModesInPortToDisplay.Add(2, DmxModes.NoMode);
+                    DmxModesInPortToDisplay.Add(2, DmxModes.DMX_OFF);
                     break;
                 case 2:
-                    DmxModesInPortToDisplay.Add(2, DmxModes.Dmx512Out);
+                    DmxModesInPortToDisplay.Add(2, DmxModes.LANTEVIO_TO_DMX);
                     break;
                 case 3:
-                    DmxModesInPortToDisplay.Add(2, DmxModes.Dmx512Bi);
+                    DmxModesInPortToDisplay.Add(2, DmxModes.LANTEVIO_TO_DMX);
                     break;
                 case 4:
-                    DmxModesInPortToDisplay.Add(2, DmxModes.Dmx512Tx);
+                    DmxModesInPortToDisplay.Add(2, DmxModes.DMX_THROUGH);
                     break;
                 default:
-                    DmxModesInPortToDisplay.Add(2, DmxModes.Unknown);
+                    DmxModesInPortToDisplay.Add(2, DmxModes.UNKNOWN);
                     break;
             }
         }

@@ -602,68 +602,68 @@ namespace LANTEVIO
             switch (num)
             {
                 case 0:
-                    DmxModesInPortToDisplay.Add(1, DmxModes.Disabled);
+                    DmxModesInPortToDisplay.Add(1, DmxModes.DMX_OFF);
                     break;
 
                 case 1:
-                    DmxModesInPortToDisplay.Add(1, DmxModes.DmxIn);
+                    DmxModesInPortToDisplay.Add(1, DmxModes.DMX_INPUT);
                     break;
 
                 case 2:
-                    DmxModesInPortToDisplay.Add(1, DmxModes.DmxOut);
+                    DmxModesInPortToDisplay.Add(1, DmxModes.LANTEVIO_TO_DMX);
                     break;
 
                 case 3:
-                    DmxModesInPortToDisplay.Add(1, DmxModes.DmxStream_NotAvailable);
+                    DmxModesInPortToDisplay.Add(1, DmxModes.DMX_STREAM_NOT_AVAILABLE);
                     break;
 
                 case 4:
-                    DmxModesInPortToDisplay.Add(1, DmxModes.ArtnetToDmx);
+                    DmxModesInPortToDisplay.Add(1, DmxModes.ARTNET_TO_DMX);
                     break;
 
                 case 5:
-                    DmxModesInPortToDisplay.Add(1, DmxModes.DmxToArtnet);
+                    DmxModesInPortToDisplay.Add(1, DmxModes.DMX_TO_ARTNET);
                     break;
 
                 case 6:
-                    DmxModesInPortToDisplay.Add(1, DmxModes.sACN_to_DMX);
+                    DmxModesInPortToDisplay.Add(1, DmxModes.sACN_TO_DMX);
                     break;
 
                 default:
-                    DmxModesInPortToDisplay.Add(1, DmxModes.Unknown);
+                    DmxModesInPortToDisplay.Add(1, DmxModes.UNKNOWN);
                     break;
             }
             switch (num2)
             {
                 case 0:
-                    DmxModesInPortToDisplay.Add(2, DmxModes.Disabled);
+                    DmxModesInPortToDisplay.Add(2, DmxModes.DMX_OFF);
                     return;
 
                 case 1:
-                    DmxModesInPortToDisplay.Add(2, DmxModes.DmxIn);
+                    DmxModesInPortToDisplay.Add(2, DmxModes.DMX_INPUT);
                     return;
 
                 case 2:
-                    DmxModesInPortToDisplay.Add(2, DmxModes.DmxOut);
+                    DmxModesInPortToDisplay.Add(2, DmxModes.LANTEVIO_TO_DMX);
                     return;
 
                 case 3:
-                    DmxModesInPortToDisplay.Add(2, DmxModes.DmxStream_NotAvailable);
+                    DmxModesInPortToDisplay.Add(2, DmxModes.DMX_STREAM_NOT_AVAILABLE);
                     return;
 
                 case 4:
-                    DmxModesInPortToDisplay.Add(2, DmxModes.ArtnetToDmx);
+                    DmxModesInPortToDisplay.Add(2, DmxModes.ARTNET_TO_DMX);
                     return;
 
                 case 5:
-                    DmxModesInPortToDisplay.Add(2, DmxModes.DmxToArtnet);
+                    DmxModesInPortToDisplay.Add(2, DmxModes.DMX_TO_ARTNET);
                     return;
 
                 case 6:
-                    DmxModesInPortToDisplay.Add(2, DmxModes.sACN_to_DMX);
+                    DmxModesInPortToDisplay.Add(2, DmxModes.sACN_TO_DMX);
                     return;
             }
-            DmxModesInPortToDisplay.Add(2, DmxModes.Unknown);
+            DmxModesInPortToDisplay.Add(2, DmxModes.UNKNOWN);
         }
 
         private static string Decode_FixedLengthAscii(byte[] input_)

@@ -166,7 +166,7 @@ namespace LANTEVIO
                         thisDongle.TcpConnection.rwLockLantevioState.EnterUpgradeableReadLock();
                         // A known dongle at this address that is not disconnected is handed back
                         // as it is, without making a new connection.
-                        if (thisDongle.IpAddress.Equals(dongleIP) && (thisDongle.TcpConnection.ConnectionState != LantevioConnectionStates.DISCONNECTED))
+                        if (thisDongle.IpAddress.Equals(dongleIP) && (thisDongle.TcpConnection.ConnectionState != LantevioConnectionStates.IDLE))
                         {
                             NewManualDongle_Busy = false;
                             Action successAction = new Action(() =>

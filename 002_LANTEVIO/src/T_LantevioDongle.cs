@@ -625,7 +625,7 @@ namespace LANTEVIO
                         {
                             // An invalid or wrongly typed value still calls the response callback,
                             // so the caller learns that the transaction ended.
-                            if(decodedInformation.IsValid && decodedInformation is DongleSettingValue_D1D2DongleInfo) HandleDmxDongleInfo(decodedInformation as DongleSettingValue_D1D2DongleInfo);
+                            if(decodedInformation.IsValid && decodedInformation is DongleSettingValue_D1D2DongleInfo) HandleDmxDongleInfo((DongleSettingValue_D1D2DongleInfo)decodedInformation);
                             else if (dongleGetSetting_onResponse != null) dongleGetSetting_onResponse(this); //we have finished with the decoding of setting response
                         }
                         break;
@@ -633,7 +633,7 @@ namespace LANTEVIO
                     //we are expecting information on an A1 dongle.
                     case (DongleModels.A1):
                         {
-                            if (decodedInformation.IsValid && decodedInformation is DongleSettingValue_A1DongleInfo) HandleArtnetDongleInfo(decodedInformation as DongleSettingValue_A1DongleInfo);
+                            if (decodedInformation.IsValid && decodedInformation is DongleSettingValue_A1DongleInfo) HandleArtnetDongleInfo((DongleSettingValue_A1DongleInfo)decodedInformation);
                             else if (dongleGetSetting_onResponse != null) dongleGetSetting_onResponse(this); //we have finished with the decoding of setting response
                         }
                         break;
@@ -729,7 +729,7 @@ namespace LANTEVIO
 
         #region ------------------------ D o n g l e   S e t t i n g   S e t t e r s ------------------------------
         DelegateType_LantevioSetDongleSettingsCallback dongleSetSetting_onResponse = null;
-        DongleSettingValue_FriendlyName newFriendlyNameSettingValue = null;
+        DongleSettingValue_FriendlyName newFriendlyNameSettingValue;
 
         /// <summary>
         /// Set the friendly name setting value on the dongle.
@@ -871,7 +871,7 @@ namespace LANTEVIO
             NotifyNewSetting();
         }
 
-        DongleSettingValue_IpAddress newDongleIpSettingValue = null;
+        DongleSettingValue_IpAddress newDongleIpSettingValue;
 
         private void SetDongleIp_ResponseHandler(byte[] informationReceived_, UInt16 lantevioVersion_)
         {
@@ -958,7 +958,7 @@ namespace LANTEVIO
             NotifyNewSetting();
         }
 
-        DongleSettingValue_MacAddressUidSerialNumber newMacAddressUidSerialNumberSettingValue = null;
+        DongleSettingValue_MacAddressUidSerialNumber newMacAddressUidSerialNumberSettingValue;
 
         private void SetMacAddressUidSerialNumber_ResponseHandler(byte[] informationReceived_, UInt16 lantevioProtocolVersion_)
         {

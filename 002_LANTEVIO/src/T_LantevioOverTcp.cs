@@ -958,7 +958,7 @@ namespace LANTEVIO
         internal void SendLantevioCommandFunction_l(byte portNumber_,  LantevioOverTcpCommands lantevioOverTcpCommand, 
             DelegateType_LantevioCommandNormalCallback onNormalResponseReceived,
             DelegateType_LantevioDonglePortTimeoutCallback onTimeout, Action onDiscoveryCompleteConfirmation,
-            byte[] data_)
+            byte[] data_ = null)
         {
             lock (lockCurrentCount)
             {
@@ -1135,7 +1135,7 @@ namespace LANTEVIO
 
                 if (decodedValue.IsValid)
                 {
-                    this.Dongle.TcpProtocolVersion = (ushort) Math.Min(decodedValue.DesiredProtocolVersion, 2);
+                    this.Dongle.TcpProtocolVersion = (ushort) Math.Min(decodedValue.DesiredProtocolVersion, (ushort)2);
 
                     //
                     // update CLP rev 0 information
@@ -1165,16 +1165,16 @@ namespace LANTEVIO
                 }
                 else
                 {
-                    if (decodedValue.DeviceBrand == CommonLibrary.DongleBrands.Invalid)
+                    if (decodedValue.DeviceBrand == LantevioDeviceBrands.UNKNOWN)
                     {
                         if (!m_stopTcpReceiver)
                         {
-                            LantevioErrorDisconnectionReason reason = LantevioErrorDisconnectionReason.UnsupportedBrand;
-                            this.LastErrorDisconnectionReason = LantevioErrorDisconnectionReason.UnsupportedBrand;
+                            LantevioErrorDisconnectionReason reason = LantevioErrorDisconnectionReason.UnsupportedDeviceBrand;
+                            this.LastErrorDisconnectionReason = LantevioErrorDisconnectionReason.UnsupportedDeviceBrand;
                             this.ProcessError_l(reason);
                         }
                     }
-                    else if (decodedValue.ModelName == DongleModels.Invalid)
+                    else if (decodedValue.ModelName == DongleModels.UNKNOWN)
                     {
                         if (!m_stopTcpReceiver)
                         {

@@ -165,7 +165,7 @@ namespace LANTEVIO
                 {
                     byte[] falseHousekeepingTest = new byte[3];
                     Array.Copy(receivedBytes, 0, falseHousekeepingTest, 0, 3);
-                    if (Encoding.ASCII.GetString(falseHousekeepingTest) == "LANTEVIO")
+                    if (Encoding.ASCII.GetString(falseHousekeepingTest) == Encoding.ASCII.GetString(new byte[] { 0x42, 0x4A, 0x50 }))
                     {
                         byte[] falseHousekeepingTest2 = new byte[5];
                         Array.Copy(receivedBytes, 4, falseHousekeepingTest2, 0, 5);
@@ -209,7 +209,7 @@ namespace LANTEVIO
 
                 byte[] housekeepingTest = new byte[3];
                 Array.Copy(receivedBytes, 0, housekeepingTest, 0, 3);
-                if (Encoding.ASCII.GetString(housekeepingTest) == "LANTEVIO")
+                if (Encoding.ASCII.GetString(housekeepingTest) == Encoding.ASCII.GetString(new byte[] { 0x42, 0x4A, 0x50 }))
                 {
                     byte protocolVersionByte = receivedBytes[3];
                     if (protocolVersionByte == 2)

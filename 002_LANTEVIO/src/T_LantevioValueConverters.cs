@@ -118,7 +118,7 @@ namespace LANTEVIO
         {
             // The offset is seeded from the time, so within one millisecond it repeats.
             int RandomAddon = ((new Random(DateTime.Now.Millisecond * 3 + DateTime.Now.Second * 2 + DateTime.Now.Minute * 5)).Next(999));
-            if (donglePortDmxMode_ == CommonLibrary.DmxModes.IN)
+            if (donglePortDmxMode_ == CommonLibrary.DmxModes.DMX_INPUT)
             {
                 return (UInt16)(14000 + RandomAddon);
             }

@@ -12,20 +12,20 @@ namespace LANTEVIO
 		{
 			switch (asciiModelName)
 			{
-				case "A1": return DongleModels.ARTNET_A1;
-				case "A2": return DongleModels.ARTNET_A2;
-				case "D1": return DongleModels.ETH_D1;
-				case "D1p": return DongleModels.ETH_D1p;
+				case "A1": return DongleModels.A1;
+				case "A2": return DongleModels.A2;
+				case "D1": return DongleModels.D1;
+				case "D1p": return DongleModels.D1p;
 				// Both "D1p" and "D1P" map to the same model, while "D1e" and "D1pe" both map to
-				// ETH_D1pe.
-				case "D1P": return DongleModels.ETH_D1p;
-				case "D1e": return DongleModels.ETH_D1pe;
-				case "D1pe": return DongleModels.ETH_D1pe;
-				case "D2": return DongleModels.ETH_D2;
-				case "ETH_D": return DongleModels.ETH_D1;
-				case "ETHD": return DongleModels.ETH_D1;
-				case "ETH_D1": return DongleModels.ETH_D1;
-				case "ETH_D2": return DongleModels.ETH_D2;
+				// D1e.
+				case "D1P": return DongleModels.D1p;
+				case "D1e": return DongleModels.D1e;
+				case "D1pe": return DongleModels.D1e;
+				case "D2": return DongleModels.D2;
+				case "ETH_D": return DongleModels.D1;
+				case "ETHD": return DongleModels.D1;
+				case "ETH_D1": return DongleModels.D1;
+				case "ETH_D2": return DongleModels.D2;
 
 				default: return DongleModels.UNKNOWN;
 			}
@@ -41,12 +41,12 @@ namespace LANTEVIO
 		{
 			switch (modelName)
 			{
-				case DongleModels.ETH_D1: return 2;
-				case DongleModels.ETH_D2: return 4;
-				case DongleModels.ARTNET_A1: return 2;
-				case DongleModels.ARTNET_A2: return 2;
-				case DongleModels.ETH_D1pe: return 2;
-				case DongleModels.ETH_D1p: return 2;
+				case DongleModels.D1: return 2;
+				case DongleModels.D2: return 4;
+				case DongleModels.A1: return 2;
+				case DongleModels.A2: return 2;
+				case DongleModels.D1e: return 2;
+				case DongleModels.D1p: return 2;
 
 				default: return 0;
 			}
@@ -55,19 +55,19 @@ namespace LANTEVIO
 
 
 		/// <summary>
-		/// Ports shown to the user, which can be fewer than the physical count: ETH_D2 has 4 but
-		/// shows 2, ETH_D1 has 2 but shows 1.
+		/// Ports shown to the user, which can be fewer than the physical count: D2 has 4 but
+		/// shows 2, D1 has 2 but shows 1.
 		/// </summary>
 		internal static ushort NumberOfPortsToDisplay(DongleModels modelName)
 		{
 			switch (modelName)
 			{
-				case DongleModels.ETH_D1: return 1;
-				case DongleModels.ETH_D2: return 2;
-				case DongleModels.ARTNET_A1: return 1;
-				case DongleModels.ARTNET_A2: return 2;
-				case DongleModels.ETH_D1pe: return 2;
-				case DongleModels.ETH_D1p: return 1;
+				case DongleModels.D1: return 1;
+				case DongleModels.D2: return 2;
+				case DongleModels.A1: return 1;
+				case DongleModels.A2: return 2;
+				case DongleModels.D1e: return 2;
+				case DongleModels.D1p: return 1;
 
 				default: return 0;
 			}

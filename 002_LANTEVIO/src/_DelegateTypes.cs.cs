@@ -4,17 +4,12 @@ namespace LANTEVIO
 	/// Called with the port and the raw bytes received in reply to a command.
 	/// </summary>
 	public delegate void DelegateType_LantevioCommandNormalCallback(T_LantevioDonglePort donglePort, byte[] dataReceivedBack);
-	/// <summary>
-	/// The reserved argument carries no defined data here.
-	/// </summary>
-	public delegate void DelegateType_LantevioDonglePortTimeoutCallback(T_LantevioDonglePort donglePort, LantevioTimeoutTypes timeoutType, object reserved);
 	public delegate void DelegateType_LantevioDongleCallback(T_LantevioDongle dongle);
 	/// <summary>
 	/// The information object is typed by the setting requested, so callers must cast it.
 	/// </summary>
 	public delegate void DelegateType_LantevioGetDongleSettingsCallback(T_LantevioDongle dongle, object information);					// takes the info object, has a field for error detection
 	public delegate void DelegateType_LantevioSetDongleSettingsCallback(T_LantevioDongle dongle, bool result, object information);		// takes the info object, has a field for error detection
-	public delegate void DelegateType_LantevioSetDonglePortSettingsCallback(T_LantevioDonglePort donglePort, bool result, object information);		// takes the info object, has a field for error detection
 
 
 	/// <summary>

@@ -9,6 +9,7 @@ namespace CommonLibrary
         CONNECTED,
         CONNECTING,
         DISCONNECTING,
-        DISCONNECTED
+        DISCONNECTED,
+        STANDBY
     }
 }
