@@ -5,6 +5,7 @@ namespace LANTEVIO
 		UNKNOWN,
 
 		Ethernet_Timeout,
-		RDM_GetSetTimeout
+		RDM_GetSetTimeout,
+		PORT_NO_SERIAL_PORT
 	}
 }

@@ -15,6 +15,7 @@ namespace Theatre
         /// Values are grouped in blocks of 16 (1, 17, 33, 49, 65, 80, 96, 112, 128), so a new code
         /// belongs in the block of its subject, not simply after the last entry.
         /// </summary>
+        STS_UNKNOWN_ID  = 0,
         STS_CAL_FAIL    = 1,
         STS_SENS_NOT_FOUND = 2,
         STS_SENS_ALWAYS_ON = 3,

@@ -2,7 +2,6 @@ namespace Theatre
 {
     using System;
     using Program;
-    using Rdm;
     using CommonLibrary;
 
     /// <summary>
@@ -494,12 +493,12 @@ namespace Theatre
                 //Handle getting response message
                 //if our port status is checking for ACK
                 //do nothing as we don't really care about checking for ACK
-                if (receivedMessage.PortID == (byte)PortIdDefines.ACKTIMER)
+                if (receivedMessage.PortID == (byte)ResponseTypeDefines.RESPONSE_TYPE_ACK_TIMER)
                 {
                 }
 
                 //This is an ACK response
-                else if (receivedMessage.PortID == (byte)PortIdDefines.ACK)
+                else if (receivedMessage.PortID == (byte)ResponseTypeDefines.RESPONSE_TYPE_ACK)
                 {
                     switch (receivedMessage.ParameterID)
                     {
@@ -523,7 +522,7 @@ namespace Theatre
                             }
                     }
                 }
-                else if (receivedMessage.PortID == (byte)PortIdDefines.NACK)
+                else if (receivedMessage.PortID == (byte)ResponseTypeDefines.RESPONSE_TYPE_NACK_REASON)
                 {
                     switch (receivedMessage.ParameterID)
                     {
@@ -538,11 +537,11 @@ namespace Theatre
             else if (receivedMessage.CommandClass == CC_Defines.SET_COMMAND_RESPONSE)
             {
                 //Handle setting response message
-                if (receivedMessage.PortID == (byte)PortIdDefines.ACKTIMER)
+                if (receivedMessage.PortID == (byte)ResponseTypeDefines.RESPONSE_TYPE_ACK_TIMER)
                 {
                 }
                 //Respond from ACK
-                else if (receivedMessage.PortID == (byte)PortIdDefines.ACK)
+                else if (receivedMessage.PortID == (byte)ResponseTypeDefines.RESPONSE_TYPE_ACK)
                 {
                     switch (receivedMessage.ParameterID)
                     {
@@ -574,7 +573,7 @@ namespace Theatre
                     }
                 }
                 //Respond from NACK
-                else if (receivedMessage.PortID == (byte)PortIdDefines.NACK)
+                else if (receivedMessage.PortID == (byte)ResponseTypeDefines.RESPONSE_TYPE_NACK_REASON)
                 {
                     switch (receivedMessage.ParameterID)
                     {
@@ -592,7 +591,7 @@ namespace Theatre
                 }
             }
             // Any NACK, GET or SET, is also reported here after the handling above.
-            if (receivedMessage.PortID == (byte)PortIdDefines.NACK)
+            if (receivedMessage.PortID == (byte)ResponseTypeDefines.RESPONSE_TYPE_NACK_REASON)
             {
                 string pid;
                 try

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.ComponentModel;
-using Common;
 using LANTEVIO;
 using Theatre;
 using CommonLibrary;
@@ -23,6 +22,8 @@ namespace Theatre
             public uint ValidMinimum { get; set; }
             public uint ValidMaximum { get; set; }
             public uint DefaultValue { get; set; }
+            public uint NormalMinimum { get; set; }
+            public uint NormalMaximum { get; set; }
             public DataTypeDefines DataType;
             public DataTypeDefines DataTypeForGetCommandPd;
             public PidCCDefines PidCommandClass;
@@ -412,7 +413,7 @@ namespace Theatre
 
                         // Self-test shows the requested value immediately and keeps the previous
                         // value in m_oldData. A NACK or timeout then restores it.
-                        if (PidNumber == ParameterIdDefines.PERFORM_SELFTEST)
+                        if (PidNumber == (ushort)ParameterIdDefines.PERFORM_SELFTEST)
                         {
                             m_oldData = Data;
                             Data = data_;
@@ -511,32 +512,32 @@ namespace Theatre
                         {
                             switch (receivedMessage.ParameterID)
                             {
-                                case ParameterIdDefines.DMX_PERSONALITY:
+                                case (ushort)ParameterIdDefines.DMX_PERSONALITY:
                                     #region DMX_PERSONALITY
                                     HandleDataForDmxPersonality(receivedMessage);
                                     #endregion
                                     break;
-                                case ParameterIdDefines.BOOT_SOFTWARE_VERSION_LABEL:
+                                case (ushort)ParameterIdDefines.BOOT_SOFTWARE_VERSION_LABEL:
                                     #region BOOT_SOFTWARE_VERSION_LABEL
                                     HandleDataForBootSoftwareVersionLabel(receivedMessage);                                    
                                     #endregion
                                     break;
-                                case ParameterIdDefines.PRODUCT_DETAIL_ID_LIST:
+                                case (ushort)ParameterIdDefines.PRODUCT_DETAIL_ID_LIST:
                                     #region PRODUCT_DETAIL_ID_LIST
                                     HandleDataForProductDetailIdList(receivedMessage);
                                     #endregion
                                     break;
-                                case ParameterIdDefines.PROXIED_DEVICE_COUNT:
+                                case (ushort)ParameterIdDefines.PROXIED_DEVICE_COUNT:
                                     #region PROXIED_DEVICE_COUNT
                                     HandleDataForProxiedDeviceCount(receivedMessage);
                                     #endregion
                                     break;
-                                case ParameterIdDefines.PERFORM_SELFTEST:
+                                case (ushort)ParameterIdDefines.PERFORM_SELFTEST:
                                     #region PERFORM_SELFTEST
                                     HandleDataForGetPerformSelfTest(receivedMessage);
                                     #endregion
                                     break;
-                                case ParameterIdDefines.SELF_TEST_DESCRIPTION:
+                                case (ushort)ParameterIdDefines.SELF_TEST_DESCRIPTION:
                                     #region SELF_TEST_DESCRIPTION
                                     HandleDataForGetSelfTestDescription(receivedMessage);
                                     #endregion
@@ -558,7 +559,7 @@ namespace Theatre
                                 InvokeSetDataSucceeded();
                             }
                         }
-                        else if (receivedMessage.ParameterID == ParameterIdDefines.DMX_PERSONALITY_DESCRIPTION)
+                        else if (receivedMessage.ParameterID == (ushort)ParameterIdDefines.DMX_PERSONALITY_DESCRIPTION)
                         {
                             AddDmxPersonalityDescription(receivedMessage);
                             m_isDataObtainedAtLeastOnce = true;
@@ -649,7 +650,7 @@ namespace Theatre
                             InvokeSetDataFailed();
                         }
                         // Undo the optimistic self-test value set in SetData.
-                        if (PidNumber == ParameterIdDefines.PERFORM_SELFTEST)
+                        if (PidNumber == (ushort)ParameterIdDefines.PERFORM_SELFTEST)
                         {
                             Data = m_oldData;
                             InvokeGetDataSucceeded();
@@ -887,7 +888,7 @@ namespace Theatre
                     }
 
                     // PerformSelfTest is userEditable and goes back to its cached copy if it fails
-                    if ((PidNumber == ParameterIdDefines.PERFORM_SELFTEST) && 
+                    if ((PidNumber == (ushort)ParameterIdDefines.PERFORM_SELFTEST) && 
                         (PidCommandClass == PidCCDefines.CC_SET))
                     {
                         Data = m_oldData;

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Text;
 using LANTEVIO;
 using CommonLibrary;
-using StatePersistence.Interfaces;
 using StatePersistence.Types.Theatre;
 using System.Diagnostics;
 using System.Collections.Specialized;
@@ -337,7 +336,7 @@ namespace Theatre
                                     T_RDMAlert.RaiseAlert(AlertSource.Device, "RDM Responder Implementation Error, Declared support for DISC_UN_MUTE - continuing", this);
                                     break;
                                 }
-                            case ParameterIdDefines.PROXIED_DEVICES_COUNT:
+                            case ParameterIdDefines.PROXIED_DEVICE_COUNT:
                                 {
                                     IsProxiedDevicesCountSupported = true;
                                     CreateProxiedDevicesCountPid();
@@ -506,7 +505,7 @@ namespace Theatre
 
         private T_PID CreateProxiedDevicesCountPid()
         {
-            T_PID proxiedDevicesCountPid = T_PIDProcessing.SetESTAPidParams(this.SubDeviceAddress, (ushort)ParameterIdDefines.PROXIED_DEVICES_COUNT, RDMMessageHandler, this);
+            T_PID proxiedDevicesCountPid = T_PIDProcessing.SetESTAPidParams(this.SubDeviceAddress, (ushort)ParameterIdDefines.PROXIED_DEVICE_COUNT, RDMMessageHandler, this);
             this.AddToSupportedPidsList(proxiedDevicesCountPid);
 
             return proxiedDevicesCountPid;
@@ -744,7 +743,7 @@ namespace Theatre
                         case ParameterIdDefines.DISC_UNIQUE_BRANCH:
                         case ParameterIdDefines.DISC_MUTE:
                         case ParameterIdDefines.DISC_UN_MUTE:
-                        case ParameterIdDefines.PROXIED_DEVICES_COUNT:
+                        case ParameterIdDefines.PROXIED_DEVICE_COUNT:
                         case ParameterIdDefines.COMMS_STATUS:
                         case ParameterIdDefines.QUEUED_MESSAGE:
                         case ParameterIdDefines.STATUS_ID_DESCRIPTION:
@@ -1077,7 +1076,7 @@ namespace Theatre
                                 // NR_UNKNOWN_PID is a normal way to decline SUPPORTED_PARAMETERS.
                                 // Any other NACK is reported as an alert. Either way, processing
                                 // continues with no extra PIDs.
-                                if ((ResponseNackReasonCodeDefines)receivedMessage.NackReasonCode != ResponseNackReasonCodeDefines.NR_UNKNOWN_PID) //is NOT the unknown PID message...
+                                if ((ResponseNackReasonCodeDefines)receivedMessage.NackReasonCode != ResponseNackReasonCodeDefines.NR_UNKNOWN_PD) //is NOT the unknown PID message...
                                 {
                                     T_RDMAlert.RaiseAlert(AlertSource.Device, "RDM Responder Implemention error on GET:SUPPORTED_PARAMETERS. Assuming no supported parameters.", this);
                                     m_logger.Debug(string.Format("RDM Responder Implemention error on GET:SUPPORTED_PARAMETERS. Assuming no supported parameters. {0}", this.ToString()));
@@ -1114,7 +1113,7 @@ namespace Theatre
                             case ParameterIdDefines.DISC_UNIQUE_BRANCH:
                             case ParameterIdDefines.DISC_MUTE:
                             case ParameterIdDefines.DISC_UN_MUTE:
-                            case ParameterIdDefines.PROXIED_DEVICES_COUNT:
+                            case ParameterIdDefines.PROXIED_DEVICE_COUNT:
                             case ParameterIdDefines.COMMS_STATUS:
                             case ParameterIdDefines.QUEUED_MESSAGE:
                             case ParameterIdDefines.STATUS_MESSAGES:
@@ -1276,7 +1275,7 @@ namespace Theatre
                 proxiedDevicesPid.InvokeGetDataSucceeded();
             }
 
-            T_PID proxiedDevicesCountPid = FindInPidList((ushort)ParameterIdDefines.PROXIED_DEVICES_COUNT);
+            T_PID proxiedDevicesCountPid = FindInPidList((ushort)ParameterIdDefines.PROXIED_DEVICE_COUNT);
 
             // PROXIED_DEVICES_COUNT may never have been declared by the responder, so this PID can
             // be missing from the list.
@@ -1915,7 +1914,7 @@ namespace Theatre
 
         internal void UpdateProxiedDevicesCount()
         {
-            T_PID proxiedDeviceCountPid = FindInPidList((ushort)ParameterIdDefines.PROXIED_DEVICES_COUNT);
+            T_PID proxiedDeviceCountPid = FindInPidList((ushort)ParameterIdDefines.PROXIED_DEVICE_COUNT);
             if (proxiedDeviceCountPid != null)
             {
                 proxiedDeviceCountPid.GetData(false);

@@ -52,12 +52,12 @@ namespace Theatre
         {
             var alert = new T_RDMCodecData();
 
-            alert.PortID = (ushort)ResponseTypeDefines.RESPONSE_TYPE_NACK;
+            alert.PortID = (ushort)ResponseTypeDefines.RESPONSE_TYPE_NACK_REASON;
             alert.MessageCount = receivedMessage_.MessageCount;
             alert.SubDevice = receivedMessage_.SubDevice;
             alert.CommandClass = receivedMessage_.CommandClass;
             alert.ParameterID = receivedMessage_.ParameterID;
-            alert.NackReasonCode = (ushort)ResponseNackReasonCodeDefines.E120_NR_BUFFER_FULL;
+            alert.NackReasonCode = (ushort)ResponseNackReasonCodeDefines.NR_BUFFER_FULL;
 
             return alert;
         }
@@ -70,12 +70,12 @@ namespace Theatre
         {
             var alert = new T_RDMCodecData();
 
-            alert.PortID = (ushort)ResponseTypeDefines.RESPONSE_TYPE_NACK;
+            alert.PortID = (ushort)ResponseTypeDefines.RESPONSE_TYPE_NACK_REASON;
             alert.MessageCount = receivedMessage_.MessageCount;
             alert.SubDevice = receivedMessage_.SubDevice;
             alert.CommandClass = receivedMessage_.CommandClass;
             alert.ParameterID = receivedMessage_.ParameterID;
-            alert.NackReasonCode = (ushort)ResponseNackReasonCodeDefines.E120_NR_FORMAT_ERROR;
+            alert.NackReasonCode = (ushort)ResponseNackReasonCodeDefines.NR_FORMAT_ERROR;
 
             return alert;
         }
@@ -90,13 +90,13 @@ namespace Theatre
         {
             var alert = new T_RDMCodecData();
 
-            alert.PortID = (ushort)ResponseTypeDefines.RESPONSE_TYPE_NACK;
+            alert.PortID = (ushort)ResponseTypeDefines.RESPONSE_TYPE_NACK_REASON;
             alert.MessageCount = originalMessage_[7];
             // Big-endian: for example, bytes 0x00 0x05 give sub-device 5.
             alert.SubDevice = (ushort)((originalMessage_[8] << 8) + originalMessage_[9]);
             alert.CommandClass = (CC_Defines)originalMessage_[10];
             alert.ParameterID = (ushort)((originalMessage_[11] << 8) + originalMessage_[12]);
-            alert.NackReasonCode = (ushort)ResponseNackReasonCodeDefines.E120_NR_FORMAT_ERROR;
+            alert.NackReasonCode = (ushort)ResponseNackReasonCodeDefines.NR_FORMAT_ERROR;
 
             return alert;
         }

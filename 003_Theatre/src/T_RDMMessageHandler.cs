@@ -240,7 +240,7 @@ namespace Theatre
             }
             // NACKs are reported here. Only the buffer-full reasons leave early. Any other NACK
             // goes on to the ACK/NACK handling below and is delivered to the caller.
-            if (codecData.PortID == (UInt16)ResponseTypeDefines.RESPONSE_TYPE_NACK)
+            if (codecData.PortID == (UInt16)ResponseTypeDefines.RESPONSE_TYPE_NACK_REASON)
             {
                 String nackingPid = String.Format("0x{0:X}", m_currentMessage.ParameterId);
                 // Special case for a manufacturer-specific test PID
@@ -256,8 +256,8 @@ namespace Theatre
                 // Buffer-full leaves the request at the head of its queue and retries after a
                 // back-off. Only once the back-off budget is spent does the next buffer-full end
                 // the request.
-                if (codecData.NackReasonCode == (UInt16)ResponseNackReasonCodeDefines.E120_NR_BUFFER_FULL
-                    || codecData.NackReasonCode == (UInt16)ResponseNackReasonCodeDefines.E120_NR_PROXY_BUFFER_FULL)
+                if (codecData.NackReasonCode == (UInt16)ResponseNackReasonCodeDefines.NR_BUFFER_FULL
+                    || codecData.NackReasonCode == (UInt16)ResponseNackReasonCodeDefines.NR_PROXY_BUFFER_FULL)
                 {
                     if (!m_failOnNextNackBufferFull)
                     {
@@ -295,7 +295,7 @@ namespace Theatre
                     return;
                 }
                 if ((codecData.PortID == (UInt16)ResponseTypeDefines.RESPONSE_TYPE_ACK)  // this is an ACK packet
-                    || (codecData.PortID == (UInt16)ResponseTypeDefines.RESPONSE_TYPE_NACK))
+                    || (codecData.PortID == (UInt16)ResponseTypeDefines.RESPONSE_TYPE_NACK_REASON))
                 {
                     // The first ACK or NACK after a poll ends the ACK_TIMER phase.
                     if (m_isAckTimer)
@@ -418,7 +418,7 @@ namespace Theatre
                     return;
                 }
                 if ((codecData.PortID == (UInt16)ResponseTypeDefines.RESPONSE_TYPE_ACK)  // this is an ACK packet
-                    || (codecData.PortID == (UInt16)ResponseTypeDefines.RESPONSE_TYPE_NACK))
+                    || (codecData.PortID == (UInt16)ResponseTypeDefines.RESPONSE_TYPE_NACK_REASON))
                 {
                     if (m_isAckTimer)
                     {

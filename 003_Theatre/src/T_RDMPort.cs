@@ -518,39 +518,36 @@ namespace Theatre
         {
             switch (connectionState)
             {
-                case LantevioConnectionStates.CONNECTING:
+                case LantevioConnectionStates.ESTABLISHING_TCP_CONNECTION:
                     {
-                        return ConnectionState.Connecting;
+                        return ConnectionState.CONNECTING;
                     }
-                case LantevioConnectionStates.CONNECTED_NOTWORKING:
+                case LantevioConnectionStates.TCP_CONNECTION_ESTABLISHED:
+                case LantevioConnectionStates.TCP_CONNECTION_ESTABLISHED_HELLO_SENT:
                     {
-                        return ConnectionState.Connected;
+                        return ConnectionState.CONNECTED;
                     }
-                case LantevioConnectionStates.WORKING_NOALERTS:
+                case LantevioConnectionStates.TCP_CONNECTION_ESTABLISHED_HELLO_RESPONSE_RECEIVED:
                     {
-                        return ConnectionState.Connected;
+                        return ConnectionState.CONNECTED;
                     }
-                case LantevioConnectionStates.WORKING_WITHALERTS:
-                    {
-                        return ConnectionState.Connected;
-                    }
-                case LantevioConnectionStates.DISCONNECTED:
+                case LantevioConnectionStates.IDLE:
                     {
                         // A dropped connection also ends any discovery in progress, because no
                         // completion callback can be expected after that.
                         this.IsDiscovering = false;
-                        return ConnectionState.Offline;
+                        return ConnectionState.DISCONNECTED;
                     }
-                case LantevioConnectionStates.INACTIVE:
+                case LantevioConnectionStates.PENDING_DISCONNECTION:
                     {
-                        return ConnectionState.Standby;
+                        return ConnectionState.STANDBY;
                     }
                 // Any state not listed above raises an alert and reports the port as not
                 // initialised.
                 default:
                     {
                         T_RDMAlert.RaiseAlert(AlertSource.Port, "Port #" + this.PortNumber + ": Error in determining connection state", this);
-                        return ConnectionState.NotInitialised;
+                        return ConnectionState.UNKNOWN;
                     }
 
             }                
@@ -558,7 +555,7 @@ namespace Theatre
 
         private void UpdatePollingStatus()
         {
-            if (this.PortConnectionStatus != ConnectionState.Offline)
+            if (this.PortConnectionStatus != ConnectionState.DISCONNECTED)
             {
                 if (this.m_pollingTimer.Enabled)
                     this.m_pollingTimer.Stop();

@@ -177,14 +177,14 @@ namespace Theatre
             {
 
                 // Check that we have an ack response
-                if (receivedMessage.PortID == (byte)PortIdDefines.ACKTIMER) 
+                if (receivedMessage.PortID == (byte)ResponseTypeDefines.RESPONSE_TYPE_ACK_TIMER) 
                 {
                     // An ACK_TIMER reply to discovery is not handled, and this throws into
                     // whatever invoked the callback.
                     throw new System.Exception("T_RDMSubDevicesManager::RDMRxHandlerFunction Entered GET:ACK_TIMER");
                 }
-                else if (receivedMessage.PortID == (byte)PortIdDefines.ACK ||
-                           receivedMessage.PortID == (byte)PortIdDefines.NONE) 
+                else if (receivedMessage.PortID == (byte)ResponseTypeDefines.RESPONSE_TYPE_ACK ||
+                           receivedMessage.PortID == (byte)ResponseTypeDefines.RESPONSE_TYPE_ACK) 
                 {
 
                     ushort pid = receivedMessage.ParameterID;
@@ -205,7 +205,7 @@ namespace Theatre
                         }
 
                         //once the whole parameter list has been received, add the subdevice
-                        if (receivedMessage.PortID == (byte)PortIdDefines.ACK) 
+                        if (receivedMessage.PortID == (byte)ResponseTypeDefines.RESPONSE_TYPE_ACK) 
                         {
                             // A repeated ACK for an address already in the list only reinitializes
                             // that sub-device and returns without advancing, so the count and
@@ -252,7 +252,7 @@ namespace Theatre
                         RaiseAlertForInvalidResponse();
                     }
                 } 
-                else if (receivedMessage.PortID == (byte)PortIdDefines.NACK) 
+                else if (receivedMessage.PortID == (byte)ResponseTypeDefines.RESPONSE_TYPE_NACK_REASON) 
                 {
                     // A NACK means no sub-device at this address; the address advances without
                     // decrementing the remaining count.

@@ -10,7 +10,7 @@ namespace Theatre
     {
         private UInt16 subDeviceID = 0;
         private StatusTypeDefines statusType = StatusTypeDefines.STATUS_NONE;
-        private UInt16 statusMessageID = (int)StatusMessageIDDefines.STATUS_UNKNOWN_ID;
+        private UInt16 statusMessageID = (int)StatusMessageIdDefines.STS_UNKNOWN_ID;
         private UInt16 dataValue1 = 0;
         private UInt16 dataValue2 = 0;
         private string description = "";
@@ -64,60 +64,60 @@ namespace Theatre
             {
                 // getSlotInfo is followed directly by "Failed Calibration" with no separating
                 // space, so the slot name and the wording run together.
-                case (int)StatusMessageIDDefines.STATUS_MOTOR_CALIBRATION_ERROR: description += "Slot " + getSlotInfo(dataValue1) + "Failed Calibration. "; break;
-                case (int)StatusMessageIDDefines.STATUS_MOTOR_SENSOR_MISSING: description += "Slot " + getSlotInfo(dataValue1) + "Sensor Not Found. "; break;
-                case (int)StatusMessageIDDefines.STATUS_MOTOR_SENSOR_ACTIVE: description += "Slot " + getSlotInfo(dataValue1) + "Sensor Always On. "; break;
+                case (int)StatusMessageIdDefines.STS_CAL_FAIL: description += "Slot " + getSlotInfo(dataValue1) + "Failed Calibration. "; break;
+                case (int)StatusMessageIdDefines.STS_SENS_NOT_FOUND: description += "Slot " + getSlotInfo(dataValue1) + "Sensor Not Found. "; break;
+                case (int)StatusMessageIdDefines.STS_SENS_ALWAYS_ON: description += "Slot " + getSlotInfo(dataValue1) + "Sensor Always On. "; break;
 
-                case (int)StatusMessageIDDefines.STATUS_LAMP_DOUSED: description += "Lamp Doused. "; break;
-                case (int)StatusMessageIDDefines.STATUS_LAMP_STRIKE: description += "Lamp Strike. "; break;
+                case (int)StatusMessageIdDefines.STS_LAMP_DOUSED: description += "Lamp Doused. "; break;
+                case (int)StatusMessageIdDefines.STS_LAMP_STRIKE: description += "Lamp Strike. "; break;
 
                 // Both data values are printed as raw unsigned numbers with no scaling. A report
                 // of sensor 2 at 85 reads "Sensor Number 2 Over Temp at 85 degrees C. ".
-                case (int)StatusMessageIDDefines.STATUS_THERMAL_OVER_TEMPERATURE: description += "Sensor Number " + dataValue1 + " Over Temp at " + dataValue2 + " degrees C. "; break;
-                case (int)StatusMessageIDDefines.STATUS_THERMAL_UNDER_TEMPERATURE: description += "Sensor Number " + dataValue1 + " Under Temp at " + dataValue2 + " degrees C. "; break;
-                case (int)StatusMessageIDDefines.STATUS_THERMAL_MIN_MAX_UNKNOWN: description += "Sensor Number " + dataValue1 + " Out of Range. "; break;
+                case (int)StatusMessageIdDefines.STS_OVERTEMP: description += "Sensor Number " + dataValue1 + " Over Temp at " + dataValue2 + " degrees C. "; break;
+                case (int)StatusMessageIdDefines.STS_UNDERTEMP: description += "Sensor Number " + dataValue1 + " Under Temp at " + dataValue2 + " degrees C. "; break;
+                case (int)StatusMessageIdDefines.STS_SENS_OUT_RANGE: description += "Sensor Number " + dataValue1 + " Out of Range. "; break;
 
-                case (int)StatusMessageIDDefines.STATUS_MAINS_POWER_OVERVOLTAGE: description += "Phase " + dataValue1 + " Over Voltage at " + dataValue2 + " Volts. "; break;
-                case (int)StatusMessageIDDefines.STATUS_MAINS_POWER_UNDERVOLTAGE: description += "Phase " + dataValue1 + " Under Voltage at " + dataValue2 + " Volts. "; break;
-                case (int)StatusMessageIDDefines.STATUS_MAINS_POWER_OVERCURRENT: description += "Phase " + dataValue1 + " Over Current at " + dataValue2 + " Amps. "; break;
-                case (int)StatusMessageIDDefines.STATUS_MAINS_POWER_UNDERCURRENT: description += "Phase " + dataValue1 + " Under Current at " + dataValue2 + " Amps. "; break;
-                case (int)StatusMessageIDDefines.STATUS_MAINS_POWER_ANGLE_OF_INCIDENCE: description += "Phase " + dataValue1 + " is at " + dataValue2 + " Degrees. "; break;
-                case (int)StatusMessageIDDefines.STATUS_MAINS_POWER_SHUTDOWN: description += "Phase " + dataValue1 + " Error. "; break;
-                case (int)StatusMessageIDDefines.STATUS_MAINS_UTILITY_BROWNOUT: description += dataValue1 + " Amps. "; break;
-                case (int)StatusMessageIDDefines.STATUS_MAINS_UTILITY_BLACKOUT: description += dataValue1 + " Volts. "; break;
+                case (int)StatusMessageIdDefines.STS_OVERVOLTAGE_PHASE: description += "Phase " + dataValue1 + " Over Voltage at " + dataValue2 + " Volts. "; break;
+                case (int)StatusMessageIdDefines.STS_UNDERVOLTAGE_PHASE: description += "Phase " + dataValue1 + " Under Voltage at " + dataValue2 + " Volts. "; break;
+                case (int)StatusMessageIdDefines.STS_OVERCURRENT: description += "Phase " + dataValue1 + " Over Current at " + dataValue2 + " Amps. "; break;
+                case (int)StatusMessageIdDefines.STS_UNDERCURRENT: description += "Phase " + dataValue1 + " Under Current at " + dataValue2 + " Amps. "; break;
+                case (int)StatusMessageIdDefines.STS_PHASE: description += "Phase " + dataValue1 + " is at " + dataValue2 + " Degrees. "; break;
+                case (int)StatusMessageIdDefines.STS_PHASE_ERROR: description += "Phase " + dataValue1 + " Error. "; break;
+                case (int)StatusMessageIdDefines.STS_AMPS: description += dataValue1 + " Amps. "; break;
+                case (int)StatusMessageIdDefines.STS_VOLTS: description += dataValue1 + " Volts. "; break;
 
-                case (int)StatusMessageIDDefines.STATUS_DIMMER_NO_POWER_CONTROL: description += "No Dimmer. "; break;
-                case (int)StatusMessageIDDefines.STATUS_DIMMER_TRIPPED_BREAKER: description += "Tripped Breaker. "; break;
-                case (int)StatusMessageIDDefines.STATUS_DIMMER_SHORT_CIRCUIT: description += dataValue1 + " Watts. "; break;
-                case (int)StatusMessageIDDefines.STATUS_DIMMER_OPEN_CIRCUIT: description += "Dimmer Failure. "; break;
-                case (int)StatusMessageIDDefines.STATUS_DIMMER_HARDWARE_FAULT: description += "Panic Mode. "; break;
+                case (int)StatusMessageIdDefines.STS_DIMSLOT_OCCUPIED: description += "No Dimmer. "; break;
+                case (int)StatusMessageIdDefines.STS_BREAKER_TRIP: description += "Tripped Breaker. "; break;
+                case (int)StatusMessageIdDefines.STS_WATTS: description += dataValue1 + " Watts. "; break;
+                case (int)StatusMessageIdDefines.STS_DIM_FAILURE: description += "Dimmer Failure. "; break;
+                case (int)StatusMessageIdDefines.STS_DIM_PANIC: description += "Panic Mode. "; break;
 
-                case (int)StatusMessageIDDefines.STATUS_MACHINE_NOT_READY: description += getSlotInfo(dataValue1) + " Not Ready. "; break;
-                case (int)StatusMessageIDDefines.STATUS_MACHINE_PROGRAM_NOT_READY: description += getSlotInfo(dataValue1) + " Not Ready. "; break;
-                case (int)StatusMessageIDDefines.STATUS_MACHINE_LOW_FLUID: description += getSlotInfo(dataValue1) + " Low Fluid. "; break;
-                case (int)StatusMessageIDDefines.STATUS_MOTOR_FEEDBACK_ERROR: description += getSlotInfo(dataValue1) + " Feedback Error. "; break;
-                case (int)StatusMessageIDDefines.STATUS_MOTOR_INDEX_CIRCUIT_ERROR: description += getSlotInfo(dataValue1) + " Index Circuit Error. "; break;
+                case (int)StatusMessageIdDefines.STS_NOT_READY: description += getSlotInfo(dataValue1) + " Not Ready. "; break;
+                case (int)StatusMessageIdDefines.STS_READY: description += getSlotInfo(dataValue1) + " Not Ready. "; break;
+                case (int)StatusMessageIdDefines.STS_LOW_FLUID: description += getSlotInfo(dataValue1) + " Low Fluid. "; break;
+                case (int)StatusMessageIdDefines.STS_FEEDBACK_ERROR: description += getSlotInfo(dataValue1) + " Feedback Error. "; break;
+                case (int)StatusMessageIdDefines.STS_INDEX_ERROR: description += getSlotInfo(dataValue1) + " Index Circuit Error. "; break;
 
-                case (int)StatusMessageIDDefines.STATUS_LAMP_ACCESS_OPEN: description += "Lamp Access Open. "; break;
-                case (int)StatusMessageIDDefines.STATUS_LAMP_ON_NOT_CONTROLLED: description += "Lamp on Without Command. "; break;
-                case (int)StatusMessageIDDefines.STATUS_LAMP_ERROR: description += "Lamp or Cable Failure. "; break;
+                case (int)StatusMessageIdDefines.STS_LAMP_ACCESS_OPEN: description += "Lamp Access Open. "; break;
+                case (int)StatusMessageIdDefines.STS_LAMP_ALWAYS_ON: description += "Lamp on Without Command. "; break;
+                case (int)StatusMessageIdDefines.STS_LOAD_FAILURE: description += "Lamp or Cable Failure. "; break;
 
-                case (int)StatusMessageIDDefines.STATUS_DEVICE_EEPROM_ERROR: description += "EEPROM Error. "; break;
-                case (int)StatusMessageIDDefines.STATUS_DEVICE_RAM_ERROR: description += "RAM Error. "; break;
-                case (int)StatusMessageIDDefines.STATUS_DEVICE_FPGA_ERROR: description += "FPGA Programming Error. "; break;
+                case (int)StatusMessageIdDefines.STS_EEPROM_ERROR: description += "EEPROM Error. "; break;
+                case (int)StatusMessageIdDefines.STS_RAM_ERROR: description += "RAM Error. "; break;
+                case (int)StatusMessageIdDefines.STS_FPGA_ERROR: description += "FPGA Programming Error. "; break;
                 // The first data value is printed as four hex digits and the second as two. The
                 // values 0x00F0 and 0x05 give "00F0" and "05".
-                case (int)StatusMessageIDDefines.STATUS_DEVICE_SYSTEM_MSG: description += "Proxy Drop: PID " + string.Format("{0:X4}", dataValue1) + "at TN " + string.Format("{0:X2}", dataValue2) + ". "; break;
+                case (int)StatusMessageIdDefines.STS_PROXY_BROADCAST_DROPPED: description += "Proxy Drop: PID " + string.Format("{0:X4}", dataValue1) + "at TN " + string.Format("{0:X2}", dataValue2) + ". "; break;
 
                 // The data value is shown as two hex digits, so 0x17 prints as "17" and 0x0A as
                 // "0A".
-                case (int)StatusMessageIDDefines.STATUS_ASC_MESSAGE_OK: description += "DMX ASC " + string.Format("{0:X2}", dataValue1) + " Received OK. "; break;
-                case (int)StatusMessageIDDefines.STATUS_DROPPED_ASC_MESSAGE: description += "DMX ASC " + string.Format("{0:X2}", dataValue1) + " Now Dropped. "; break;
+                case (int)StatusMessageIdDefines.STS_ASC_RXOK: description += "DMX ASC " + string.Format("{0:X2}", dataValue1) + " Received OK. "; break;
+                case (int)StatusMessageIdDefines.STS_ASC_DROPPED: description += "DMX ASC " + string.Format("{0:X2}", dataValue1) + " Now Dropped. "; break;
 
-                case (int)StatusMessageIDDefines.STATUS_NSC_COULD_NOT_CONNECT: description += "DMX NSC Never Received. "; break;
-                case (int)StatusMessageIDDefines.STATUS_NSC_HAS_BROKEN: description += "DMX NSC Received, Now Dropped. "; break;
-                case (int)StatusMessageIDDefines.STATUS_NSC_TIMINGERROR: description += "DMX NSC Timing or Packet Error. "; break;
-                case (int)StatusMessageIDDefines.STATUS_NSC_CONNECTED: description += "DMX NSC Received OK. "; break;
+                case (int)StatusMessageIdDefines.STS_DMXNSCNONE: description += "DMX NSC Never Received. "; break;
+                case (int)StatusMessageIdDefines.STS_DMX_NSCLOSS: description += "DMX NSC Received, Now Dropped. "; break;
+                case (int)StatusMessageIdDefines.STS_DMXNSCERROR: description += "DMX NSC Timing or Packet Error. "; break;
+                case (int)StatusMessageIdDefines.STS_DMXNSC_OK: description += "DMX NSC Received OK. "; break;
 
             }
 
@@ -128,7 +128,7 @@ namespace Theatre
             {
                 //Ask the device for a description of this Status ID
                 T_RDMCodecData statusIdDescriptionRequest = new T_RDMCodecData();
-                statusIdDescriptionRequest.ParameterID = (UInt16)PIDDefines.PID_STATUS_ID_DESCRIPTION;
+                statusIdDescriptionRequest.ParameterID = (UInt16)ParameterIdDefines.STATUS_ID_DESCRIPTION;
                 statusIdDescriptionRequest.DestinationUID = DeviceUid;
                 statusIdDescriptionRequest.SubDevice = subDeviceID;
                 statusIdDescriptionRequest.CommandClass = CC_Defines.GET_COMMAND;
@@ -176,7 +176,7 @@ namespace Theatre
         {
             if (receivedMessage.CommandClass == CC_Defines.GET_COMMAND_RESPONSE)
             {
-                if (receivedMessage.ParameterID == (UInt16)PIDDefines.PID_STATUS_ID_DESCRIPTION)
+                if (receivedMessage.ParameterID == (UInt16)ParameterIdDefines.STATUS_ID_DESCRIPTION)
                 {
                     Message += receivedMessage.STATUS_ID_DESCRTPTION_RESPONSE + ". ";
                 }
