@@ -280,6 +280,11 @@ namespace Theatre
         MessageHandler = 4,
         StatusMessage = 5,
         Sensor = 6,
+        Browser = 7,
+        Network = 8,
+        System = 9,
+        User = 10,
+        WindowAtProgram = 11,
     };
 
     /// <summary>

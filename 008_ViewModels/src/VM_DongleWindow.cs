@@ -477,7 +477,7 @@ namespace ViewModels
                 NotifyPropertyChanged("EditableSelectedComboBoxIpMode");
 
                 // The address fields are editable only in MANUAL mode.
-                this.IsIpAddrSettingsEditable = ((LantevioDongleIpAddressModes)m_editableSelectedComboBoxIpMode.Tag == LantevioDongleIpAddressModes.MANUAL) ? true : false;
+                this.IsIpAddrSettingsEditable = ((LantevioDongleIpAddressModes)m_editableSelectedComboBoxIpMode.Tag == LantevioDongleIpAddressModes.MANUAL_IP) ? true : false;
                 // This passes the enum name, so the switch in IpMode matches only if the enum
                 // names equal its case labels; any other name shows "Unknown".
                 this.IpMode = ((LantevioDongleIpAddressModes)EditableSelectedComboBoxIpMode.Tag).ToString();
@@ -594,16 +594,16 @@ namespace ViewModels
                         this.m_connectionString = ConnectionState.DISCONNECTED.ToString();
                         break;
                     case "ESTABLISHING_TCP_CONNECTION":
-                        this.m_connectionString = ConnectionState.ESTABLISHING.ToString();
+                        this.m_connectionString = ConnectionState.CONNECTING.ToString();
                         break;
                     case "TCP_CONNECTION_ESTABLISHED":
-                        this.m_connectionString = ConnectionState.ESTABLISHING.ToString();
+                        this.m_connectionString = ConnectionState.CONNECTING.ToString();
                         break;
                     case "TCP_CONNECTION_ESTABLISHED_HELLO_SENT":
-                        this.m_connectionString = ConnectionState.ESTABLISHING.ToString();
+                        this.m_connectionString = ConnectionState.CONNECTING.ToString();
                         break;
                     case "TCP_CONNECTION_ESTABLISHED_HELLO_RESPONSE_RECEIVED":
-                        this.m_connectionString = ConnectionState.ESTABLISHED.ToString();
+                        this.m_connectionString = ConnectionState.CONNECTED.ToString();
                         break;
                     case "PENDING_DISCONNECTION":
                         this.m_connectionString = ConnectionState.DISCONNECTING.ToString();
@@ -704,7 +704,7 @@ namespace ViewModels
 
             // For non-manual modes the dongle picks its own addresses, so all three are sent as
             // 0.0.0.0.
-            if ((LantevioDongleIpAddressModes)this.EditableSelectedComboBoxIpMode.Tag != LantevioDongleIpAddressModes.MANUAL)
+            if ((LantevioDongleIpAddressModes)this.EditableSelectedComboBoxIpMode.Tag != LantevioDongleIpAddressModes.MANUAL_IP)
             {
                 EditableIpAddressParts = new byte[4];
                 EditableIpAddress = new IPAddress(EditableIpAddressParts);
@@ -824,28 +824,28 @@ namespace ViewModels
             ComboBoxItem ipMode_manual = new ComboBoxItem();
             ipMode_manual.Content = "Manually Configured";
             ipMode_manual.ToolTip = "Manually specify the IP address, Subnet Mask and Default Gateway.";
-            ipMode_manual.Tag = LantevioDongleIpAddressModes.MANUAL;
+            ipMode_manual.Tag = LantevioDongleIpAddressModes.MANUAL_IP;
             ComboBoxIpModes.Add(ipMode_manual);
 
             ComboBoxItem ipMode_dhcp = new ComboBoxItem();
             ipMode_dhcp.Content = "DHCP Assigned (Automatic)";
             ipMode_dhcp.ToolTip = @"Obtain an IP address automatically from a DHCP server on the network. "
                 + @"Most residential wireless routers have built in DHCP servers. (Not recommended)";
-            ipMode_dhcp.Tag = LantevioDongleIpAddressModes.DHCP;
+            ipMode_dhcp.Tag = LantevioDongleIpAddressModes.DHCP_ASSIGNED;
             ComboBoxIpModes.Add(ipMode_dhcp);
 
             ComboBoxItem ipMode_artnet_primary = new ComboBoxItem();
             ipMode_artnet_primary.Content = "Artnet Primary (2.x.x.x)";
             ipMode_artnet_primary.ToolTip = @"This is an automatic way to assign IP addresses in the Artnet primary range according to "
                 + "the Artistic License scheme intending to reduce the chance of IP address conflicts.";
-            ipMode_artnet_primary.Tag = LantevioDongleIpAddressModes.ARTNET_2_ADDR_RANGE;
+            ipMode_artnet_primary.Tag = LantevioDongleIpAddressModes.ARTNET_PRIMARY_RANGE;
             ComboBoxIpModes.Add(ipMode_artnet_primary);
 
             ComboBoxItem ipMode_artnet_secondary = new ComboBoxItem();
             ipMode_artnet_secondary.Content = "Artnet Secondary (10.x.x.x)";
             ipMode_artnet_secondary.ToolTip = @"This is an automatic way to assign IP addresses in the Artnet secondary range according to "
                 + "the Artistic License scheme intending to reduce the chance of IP address conflicts.";
-            ipMode_artnet_secondary.Tag = LantevioDongleIpAddressModes.ARTNET_10_ADDR_RANGE;
+            ipMode_artnet_secondary.Tag = LantevioDongleIpAddressModes.ARTNET_SECONDARY_RANGE;
             ComboBoxIpModes.Add(ipMode_artnet_secondary);
         }
 
@@ -862,7 +862,7 @@ namespace ViewModels
             // throw.
             if (m_lantevioDongle.IpAddressMode == LantevioDongleIpAddressModes.UNKNOWN)
             {
-                EditableSelectedComboBoxIpMode = (from item in ComboBoxIpModes where (LantevioDongleIpAddressModes)item.Tag == LantevioDongleIpAddressModes.MANUAL select item).First();
+                EditableSelectedComboBoxIpMode = (from item in ComboBoxIpModes where (LantevioDongleIpAddressModes)item.Tag == LantevioDongleIpAddressModes.MANUAL_IP select item).First();
             }
             else
             {

@@ -402,7 +402,7 @@ namespace ViewModels
 
                 // The alert is tied to the device only when it is a T_RDMDevice. Otherwise the
                 // cast gives null.
-                T_RDMAlert.RaiseAlert(AlertSource.WINDOW_AT_PROGRAM,
+                T_RDMAlert.RaiseAlert(AlertSource.WindowAtProgram,
                                        "Get command failed for " + item.DisplayLabel,
                                        m_device as T_RDMDevice);
                 UpdateProgressBar(item);
@@ -434,7 +434,7 @@ namespace ViewModels
                 // After a failed set, the value is re-read so the control shows what the device
                 // really holds, not the rejected edit.
                 item.GetData();
-                T_RDMAlert.RaiseAlert(AlertSource.WINDOW_AT_PROGRAM,
+                T_RDMAlert.RaiseAlert(AlertSource.WindowAtProgram,
                                        "Set command failed for " + item.DisplayLabel,
                                        m_device as T_RDMDevice);
                 UpdateProgressBar(item);

@@ -203,7 +203,7 @@ namespace ViewModels
 
             r_NodeStates state;
 
-            if (dongle.TcpConnection.ConnectionState == LantevioConnectionStates.CONNECTION_ALREADY_ESTABLISHED)
+            if (dongle.TcpConnection.ConnectionState == LantevioConnectionStates.TCP_CONNECTION_ESTABLISHED_HELLO_RESPONSE_RECEIVED)
             {
                 state = r_NodeStates.AVAILABLE;
             }
@@ -302,17 +302,17 @@ namespace ViewModels
         /// </summary>
         private void CheckDmxSource(T_LantevioDongle dongle_)
         {
-            if (dongle_.GetPort(1).DmxSource == DmxModes.DMXMODE_Disabled && dongle_.GetPort(2).DmxSource == DmxModes.DMXMODE_Disabled)
+            if (dongle_.GetPort(1).DmxSource == DmxModes.DMX_OFF && dongle_.GetPort(2).DmxSource == DmxModes.DMX_OFF)
             {
-                dongle_.GetPort(1).SetDmxSource(DmxModes.DMXMODE_DMXModulationReceiver, ChangeDmxSource_onResponse, null);
-                dongle_.GetPort(2).SetDmxSource(DmxModes.DMXMODE_DMXModulationReceiver, ChangeDmxSource_onResponse, null);
+                dongle_.GetPort(1).SetDmxSource(DmxModes.DMX_MODULATION_RECEIVER, ChangeDmxSource_onResponse, null);
+                dongle_.GetPort(2).SetDmxSource(DmxModes.DMX_MODULATION_RECEIVER, ChangeDmxSource_onResponse, null);
             }
-            else if (dongle_.GetPort(1).DmxSource == DmxModes.DMXMODE_Disabled)
+            else if (dongle_.GetPort(1).DmxSource == DmxModes.DMX_OFF)
             {
                 DmxModes dmxSource = dongle_.GetPort(2).DmxSource;
                 dongle_.GetPort(1).SetDmxSource(dmxSource, ChangeDmxSource_onResponse, null);
             }
-            else if (dongle_.GetPort(2).DmxSource == DmxModes.DMXMODE_Disabled)
+            else if (dongle_.GetPort(2).DmxSource == DmxModes.DMX_OFF)
             {
                 DmxModes dmxSource = dongle_.GetPort(1).DmxSource;
                 dongle_.GetPort(2).SetDmxSource(dmxSource, ChangeDmxSource_onResponse, null);

@@ -426,7 +426,7 @@ namespace ViewModels
             // nothing sent to devices.
             if(!TryCalculateNewDmxAddressses())
             {
-                T_RDMAlert.RaiseAlert(AlertSource.SYSTEM, "Autopatching error: The total DMX footprint of all devices is greater than 512", this);
+                T_RDMAlert.RaiseAlert(AlertSource.System, "Autopatching error: The total DMX footprint of all devices is greater than 512", this);
                 m_devicesPendingPatch.Clear();
                 // The pending count is reset to zero so completion logic cannot be triggered by
                 // results that will never arrive.
@@ -523,7 +523,7 @@ namespace ViewModels
             }
             foreach(IDMXAddressable d in invalidDMXAddressSet)
             {
-                T_RDMAlert.RaiseAlert(AlertSource.USER, "Invalid operation: Cannot unpatch a device once it has been patched", d);
+                T_RDMAlert.RaiseAlert(AlertSource.User, "Invalid operation: Cannot unpatch a device once it has been patched", d);
                 HandleInvalidPatchOperation(d);
             }
 
@@ -536,7 +536,7 @@ namespace ViewModels
                 }
                 else
                 {
-                    T_RDMAlert.RaiseAlert(AlertSource.USER, "Unexpected error: Unable to determine the new DMX512StartAddress to assign to the device", d);
+                    T_RDMAlert.RaiseAlert(AlertSource.User, "Unexpected error: Unable to determine the new DMX512StartAddress to assign to the device", d);
                     HandleInvalidPatchOperation(d);
                 }
             }
@@ -558,7 +558,7 @@ namespace ViewModels
             IDMXAddressable device = sender as IDMXAddressable;
             if(device != null)
             {
-                T_RDMAlert.RaiseAlert(AlertSource.USER, device.ToString() + ": Failed to set DMX start address", device);
+                T_RDMAlert.RaiseAlert(AlertSource.User, device.ToString() + ": Failed to set DMX start address", device);
                 // After a failed write the device is drawn back at the address it still reports.
                 ReplaceDeviceAtOriginalLocation(device);
                 IncrementProgressBar();

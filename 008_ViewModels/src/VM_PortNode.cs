@@ -214,7 +214,7 @@ namespace ViewModels
             	// Discovery needs both ports, no discovery already running, and a port that is not
             	// in DMX input or thru mode.
             	if (LogicalPort != null && !LogicalPort.IsDiscovering && PortNodeType == r_PortNodeTypes.LOGICAL_PHYSICAL_NODE &&
-            	   PhysicalPort.DmxSource != DmxModes.DMX_INPUT && PhysicalPort.DmxSource != DmxModes.DMX_THRU)
+            	   PhysicalPort.DmxSource != DmxModes.DMX_INPUT && PhysicalPort.DmxSource != DmxModes.DMX_THROUGH)
             	{
             		// Port 2 of the opto splitter model and every port of the DIN-rail model never
             		// allow discovery.

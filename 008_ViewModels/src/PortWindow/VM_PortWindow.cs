@@ -95,7 +95,7 @@ namespace ViewModels.PortWindow
                 NotifyPropertyChanged("SelectedComboBoxDmxSource");
                 // The Tag of every item is a DmxModes value; a null selection or an item with
                 // another Tag type would throw here.
-                if ((DmxModes)m_selectedComboBoxDmxSource.Tag == DmxModes.DmxToAnet || (DmxModes)m_selectedComboBoxDmxSource.Tag == DmxModes.AnetToDmx)
+                if ((DmxModes)m_selectedComboBoxDmxSource.Tag == DmxModes.DMX_TO_ARTNET || (DmxModes)m_selectedComboBoxDmxSource.Tag == DmxModes.ARTNET_TO_DMX)
                 {
                     // The Art-Net and sACN flags decide which universe number is sent on apply and
                     // how many replies ApplyChanges waits for.
@@ -108,7 +108,7 @@ namespace ViewModels.PortWindow
                 }
 
 
-                if ((DmxModes)m_selectedComboBoxDmxSource.Tag == DmxModes.SacnToDmx || (DmxModes)m_selectedComboBoxDmxSource.Tag == DmxModes.DmxToSacn)
+                if ((DmxModes)m_selectedComboBoxDmxSource.Tag == DmxModes.sACN_TO_DMX || (DmxModes)m_selectedComboBoxDmxSource.Tag == DmxModes.DMX_TO_sACN)
                 {
                     IsSacnOptionSelected = true;
                 }
@@ -236,28 +236,28 @@ namespace ViewModels.PortWindow
                     {
                         Content = "ArtNet -> DMX",
                         ToolTip = "Convert an incoming ArtNet stream into DMX",
-                        Tag = DmxModes.AnetToDmx
+                        Tag = DmxModes.ARTNET_TO_DMX
                     });
                     return;
 
                 case DongleModels.Mock:
                     // A port whose mode is NULL on these models shows Unassigned first, so
                     // InitializeEditableDmxSource can select it.
-                    if (m_donglePort.DmxSource == DmxModes.NULL)
+                    if (m_donglePort.DmxSource == DmxModes.DMX_OFF)
                     {
                         AddUnassignedToDmxSourcesComboBox();
                     }
                     break;
 
                 case DongleModels.B2_Single_Port:
-                    if (m_donglePort.DmxSource == DmxModes.NULL)
+                    if (m_donglePort.DmxSource == DmxModes.DMX_OFF)
                     {
                         AddUnassignedToDmxSourcesComboBox();
                     }
                     break;
 
                 case DongleModels.Title_B2S2:
-                    if (m_donglePort.DmxSource == DmxModes.NULL)
+                    if (m_donglePort.DmxSource == DmxModes.DMX_OFF)
                     {
                         AddUnassignedToDmxSourcesComboBox();
                     }
@@ -267,41 +267,41 @@ namespace ViewModels.PortWindow
             {
                 Content = "(RDM) Etherlight Browser -> DMX",
                 ToolTip = "RDM injector and generate DMX output from the built-in DMX controller in the Etherlight Browser",
-                Tag = DmxModes.EtherlightRDM
+                Tag = DmxModes.LANTEVIO_TO_DMX
             });
             ComboBoxDmxSources.Add(new System.Windows.Controls.ComboBoxItem()
             {
                 Content = "(RDM) DMX Through",
                 ToolTip = "RDM injector and transmit DMX data through directly",
-                Tag = DmxModes.PassThrough
+                Tag = DmxModes.DMX_THROUGH
             });
             ComboBoxDmxSources.Add(new System.Windows.Controls.ComboBoxItem()
             {
                 Content = "(RDM) ArtNet -> DMX",
                 ToolTip = "Convert an incoming ArtNet stream into DMX",
-                Tag = DmxModes.AnetToDmx
+                Tag = DmxModes.ARTNET_TO_DMX
             });
             ComboBoxDmxSources.Add(new System.Windows.Controls.ComboBoxItem()
             {
                 Content = "DMX -> Artnet",
                 ToolTip = "Convert an incoming DMX stream into Artnet",
-                Tag = DmxModes.DmxToAnet
+                Tag = DmxModes.DMX_TO_ARTNET
             });
             ComboBoxDmxSources.Add(new System.Windows.Controls.ComboBoxItem()
             {
                 Content = "(RDM) sACN -> DMX",
                 ToolTip = "Convert an incoming sACN stream into DMX",
-                Tag = DmxModes.SacnToDmx
+                Tag = DmxModes.sACN_TO_DMX
             });
             ComboBoxDmxSources.Add(new System.Windows.Controls.ComboBoxItem()
             {
                 Content = "DMX -> sACN",
                 ToolTip = "Convert an incoming DMX stream into sACN",
-                Tag = DmxModes.DmxToSacn
+                Tag = DmxModes.DMX_TO_sACN
             });
             // UNASSIGN is appended last, after the real modes, so the selection lookup by Tag
             // finds it.
-            if (m_donglePort.DmxSource == DmxModes.UNASSIGN)
+            if (m_donglePort.DmxSource == DmxModes.UNASSIGNED)
             {
                 AddUnassignedToDmxSourcesComboBox();
             }
@@ -313,7 +313,7 @@ namespace ViewModels.PortWindow
             {
                 Content = "Unassigned",
                 ToolTip = "The DMX mode has not yet been assigned",
-                Tag = DmxModes.UNASSIGN
+                Tag = DmxModes.UNASSIGNED
             });
         }
 
@@ -326,20 +326,20 @@ namespace ViewModels.PortWindow
             // the final fallback fills whatever is still null.
             if (m_donglePort.Dongle.ModelName == DongleModels.Mock || m_donglePort.Dongle.ModelName == DongleModels.Title_B2S2 || m_donglePort.Dongle.ModelName == DongleModels.B2_Single_Port)
             {// For Mock and Title Dongle: If an unassigned mode exists, show as selected
-                if (m_donglePort.DmxSource == DmxModes.NULL)
+                if (m_donglePort.DmxSource == DmxModes.DMX_OFF)
                 {
-                    SelectedComboBoxDmxSource = ComboBoxDmxSources.Where(item => (DmxModes)item.Tag == DmxModes.UNASSIGN).First();
+                    SelectedComboBoxDmxSource = ComboBoxDmxSources.Where(item => (DmxModes)item.Tag == DmxModes.UNASSIGNED).First();
                 }
             }
 
-            if (m_donglePort.Dongle.ModelName == DongleModels.Title_B2R1 && m_donglePort.DmxSource == DmxModes.NULL)
+            if (m_donglePort.Dongle.ModelName == DongleModels.Title_B2R1 && m_donglePort.DmxSource == DmxModes.DMX_OFF)
             {// For Title Dongle: If only this port is unassigned, show the other port's mode as selected
                 // Title_B2R1 always looks at port 2 here, whichever port this window edits.
                 LANTEVIO.T_LantevioDonglePort otherPort = m_donglePort.Dongle.GetPort(2);
-                if (otherPort.DmxSource == DmxModes.NULL)
+                if (otherPort.DmxSource == DmxModes.DMX_OFF)
                 {// if both ports are unassigned
                     AddUnassignedToDmxSourcesComboBox();
-                    SelectedComboBoxDmxSource = ComboBoxDmxSources.Where(item => (DmxModes)item.Tag == DmxModes.UNASSIGN).First();
+                    SelectedComboBoxDmxSource = ComboBoxDmxSources.Where(item => (DmxModes)item.Tag == DmxModes.UNASSIGNED).First();
                 }
                 else
                 {// otherPort has been changed from UNASSIGN
@@ -381,7 +381,7 @@ namespace ViewModels.PortWindow
         public void ApplyChanges()
         {
             // UNASSIGN only reflects the device's state and can't be sent as a mode.
-            if ((DmxModes)SelectedComboBoxDmxSource.Tag == DmxModes.UNASSIGN)
+            if ((DmxModes)SelectedComboBoxDmxSource.Tag == DmxModes.UNASSIGNED)
             {
                 MessageBox.Show("'" + "UNASSGINED" + "' is not a valid DMX mode. Please select another option.", "Invalid DMX mode selected");
                 return;
@@ -479,19 +479,19 @@ namespace ViewModels.PortWindow
         private bool IsDmxModeValid(byte otherPortNumber)
         {
             // Mock Dongle has different DMX modes for each port, Mock Dongle cannot have Dmx->Ethernet for port1 and Ethernet->Dmx for port 2
-            if (m_donglePort.Dongle.ModelName == DongleModels.Mock && m_donglePort.Dongle.DeviceBrand == LantevioDeviceBrands.Title)
+            if (m_donglePort.Dongle.ModelName == DongleModels.Mock && m_donglePort.Dongle.DeviceBrand == LantevioDeviceBrands.TITLE)
             {
                 // Easier to declare shorter variable names in nested if's
                 DmxModes dmxMode = (DmxModes)SelectedComboBoxDmxSource.Tag;
                 DmxModes otherPortMode = m_donglePort.Dongle.GetPort(otherPortNumber).DmxSource;
 
-                if ((dmxMode == DmxModes.EtherlightRDM || dmxMode == DmxModes.AnetToDmx || dmxMode == DmxModes.SacnToDmx)
-                    && (otherPortMode == DmxModes.DmxToAnet || otherPortMode == DmxModes.DmxToSacn))
+                if ((dmxMode == DmxModes.LANTEVIO_TO_DMX || dmxMode == DmxModes.ARTNET_TO_DMX || dmxMode == DmxModes.sACN_TO_DMX)
+                    && (otherPortMode == DmxModes.DMX_TO_ARTNET || otherPortMode == DmxModes.DMX_TO_sACN))
                 {
                     return false;
                 }
-                if ((dmxMode == DmxModes.DmxToAnet || dmxMode == DmxModes.DmxToSacn)
-                    && (otherPortMode == DmxModes.EtherlightRDM || otherPortMode == DmxModes.AnetToDmx || otherPortMode == DmxModes.SacnToDmx))
+                if ((dmxMode == DmxModes.DMX_TO_ARTNET || dmxMode == DmxModes.DMX_TO_sACN)
+                    && (otherPortMode == DmxModes.LANTEVIO_TO_DMX || otherPortMode == DmxModes.ARTNET_TO_DMX || otherPortMode == DmxModes.sACN_TO_DMX))
                 {
                     return false;
                 }
@@ -566,37 +566,37 @@ namespace ViewModels.PortWindow
 
             if (m_donglePort.Dongle.ModelName == DongleModels.A1)
             {
-                if (selectedMode == DmxModes.AnetToDmx)
+                if (selectedMode == DmxModes.ARTNET_TO_DMX)
                 {
                     m_donglePort.Dongle.GetPort(1).SetDmxSource(selectedMode, ChangeDmxSource_onResponse, ChangeDmxSource_onTimeout);
                     // no RDM, so we have to set DMX, but there is nothing on port 2
-                    m_donglePort.Dongle.GetPort(2).SetDmxSource(DmxModes.NULL, ChangeDmxSource_onResponse, ChangeDmxSource_onTimeout);
+                    m_donglePort.Dongle.GetPort(2).SetDmxSource(DmxModes.DMX_OFF, ChangeDmxSource_onResponse, ChangeDmxSource_onTimeout);
                 }
             }
             else if (m_donglePort.Dongle.ModelName == DongleModels.Title_B2R1)
             {
-                if (selectedMode == DmxModes.EtherlightRDM || selectedMode == DmxModes.AnetToDmx || selectedMode == DmxModes.SacnToDmx)
+                if (selectedMode == DmxModes.LANTEVIO_TO_DMX || selectedMode == DmxModes.ARTNET_TO_DMX || selectedMode == DmxModes.sACN_TO_DMX)
                 {
                     m_donglePort.Dongle.GetPort(1).SetDmxSource(selectedMode, ChangeDmxSource_onResponse, ChangeDmxSource_onTimeout);
                     // there is nothing on port 2, so we reset it
-                    m_donglePort.Dongle.GetPort(2).SetDmxSource(DmxModes.NULL, ChangeDmxSource_onResponse, ChangeDmxSource_onTimeout);
+                    m_donglePort.Dongle.GetPort(2).SetDmxSource(DmxModes.DMX_OFF, ChangeDmxSource_onResponse, ChangeDmxSource_onTimeout);
                 }
-                else if (selectedMode == DmxModes.PassThrough)
+                else if (selectedMode == DmxModes.DMX_THROUGH)
                 {
-                    m_donglePort.Dongle.GetPort(1).SetDmxSource(DmxModes.PassThrough, ChangeDmxSource_onResponse, ChangeDmxSource_onTimeout); //PASS through
+                    m_donglePort.Dongle.GetPort(1).SetDmxSource(DmxModes.DMX_THROUGH, ChangeDmxSource_onResponse, ChangeDmxSource_onTimeout); //PASS through
                     // case by case we reset the port 2
-                    m_donglePort.Dongle.GetPort(2).SetDmxSource(DmxModes.NULL, ChangeDmxSource_onResponse, ChangeDmxSource_onTimeout);
+                    m_donglePort.Dongle.GetPort(2).SetDmxSource(DmxModes.DMX_OFF, ChangeDmxSource_onResponse, ChangeDmxSource_onTimeout);
                 }
-                else if (selectedMode == DmxModes.DmxToAnet)
+                else if (selectedMode == DmxModes.DMX_TO_ARTNET)
                 {
                     // Sending DMX to the network uses port 2 on this model, so port 1 is reset to
                     // NULL.
-                    m_donglePort.Dongle.GetPort(1).SetDmxSource(DmxModes.NULL, ChangeDmxSource_onResponse, ChangeDmxSource_onTimeout); //to reset Port1
+                    m_donglePort.Dongle.GetPort(1).SetDmxSource(DmxModes.DMX_OFF, ChangeDmxSource_onResponse, ChangeDmxSource_onTimeout); //to reset Port1
                     m_donglePort.Dongle.GetPort(2).SetDmxSource(selectedMode, ChangeDmxSource_onResponse, ChangeDmxSource_onTimeout);
                 }
-                else if (selectedMode == DmxModes.DmxToSacn)
+                else if (selectedMode == DmxModes.DMX_TO_sACN)
                 {
-                    m_donglePort.Dongle.GetPort(1).SetDmxSource(DmxModes.NULL, ChangeDmxSource_onResponse, ChangeDmxSource_onTimeout); //to reset Port1
+                    m_donglePort.Dongle.GetPort(1).SetDmxSource(DmxModes.DMX_OFF, ChangeDmxSource_onResponse, ChangeDmxSource_onTimeout); //to reset Port1
                     m_donglePort.Dongle.GetPort(2).SetDmxSource(selectedMode, ChangeDmxSource_onResponse, ChangeDmxSource_onTimeout);
                 }
             }
@@ -605,7 +605,7 @@ namespace ViewModels.PortWindow
                 // On Title_B2S2 the chosen mode always goes to port 1 and port 2 is always reset,
                 // whichever port this window edits.
                 m_donglePort.Dongle.GetPort(1).SetDmxSource(selectedMode, ChangeDmxSource_onResponse, ChangeDmxSource_onTimeout);
-                m_donglePort.Dongle.GetPort(2).SetDmxSource(DmxModes.NULL, ChangeDmxSource_onResponse, ChangeDmxSource_onTimeout);
+                m_donglePort.Dongle.GetPort(2).SetDmxSource(DmxModes.DMX_OFF, ChangeDmxSource_onResponse, ChangeDmxSource_onTimeout);
             }
             else if (m_donglePort.Dongle.ModelName == DongleModels.Mock)
             {
@@ -631,7 +631,7 @@ namespace ViewModels.PortWindow
                 ComboBoxItem item = null;
                 foreach (ComboBoxItem i in ComboBoxDmxSources)
                 {
-                    if ((DmxModes)i.Tag == DmxModes.UNASSIGN)
+                    if ((DmxModes)i.Tag == DmxModes.UNASSIGNED)
                     {
                         item = i;
                         break;
@@ -654,12 +654,12 @@ namespace ViewModels.PortWindow
         {
             if (m_donglePort.Dongle.ModelName == DongleModels.Title_B2R1 || m_donglePort.Dongle.ModelName == DongleModels.A1)
             {
-                if ((DmxModes)SelectedComboBoxDmxSource.Tag == DmxModes.AnetToDmx)
+                if ((DmxModes)SelectedComboBoxDmxSource.Tag == DmxModes.ARTNET_TO_DMX)
                 {
                     // On these models Art-Net input is set on port 1 and Art-Net output on port 2.
                     m_donglePort.Dongle.GetPort(1).SetArtnetUniverseNumber((ushort)EditableArtnetUniverseNumber, ChangeArtnetUniverseNumber_onResponse, ChangeArtnetUniverseNumber_onTimeout);
                 }
-                else if ((DmxModes)SelectedComboBoxDmxSource.Tag == DmxModes.DmxToAnet)
+                else if ((DmxModes)SelectedComboBoxDmxSource.Tag == DmxModes.DMX_TO_ARTNET)
                 {
                     m_donglePort.Dongle.GetPort(2).SetArtnetUniverseNumber((ushort)EditableArtnetUniverseNumber, ChangeArtnetUniverseNumber_onResponse, ChangeArtnetUniverseNumber_onTimeout);
                 }
@@ -695,11 +695,11 @@ namespace ViewModels.PortWindow
             }
             else if (m_donglePort.Dongle.ModelName == DongleModels.Title_B2R1)
             {
-                if ((DmxModes)SelectedComboBoxDmxSource.Tag == DmxModes.SacnToDmx)
+                if ((DmxModes)SelectedComboBoxDmxSource.Tag == DmxModes.sACN_TO_DMX)
                 {
                     m_donglePort.Dongle.GetPort(1).SetSACNUniverse((ushort)EditableSacnUniverseNumber, ChangeSacnUniverseNumber_onResponse, ChangeSacnUniverseNumber_onTimeout);
                 }
-                else if ((DmxModes)SelectedComboBoxDmxSource.Tag == DmxModes.DmxToSacn)
+                else if ((DmxModes)SelectedComboBoxDmxSource.Tag == DmxModes.DMX_TO_sACN)
                 {
                     m_donglePort.Dongle.GetPort(2).SetSACNUniverse((ushort)EditableSacnUniverseNumber, ChangeSacnUniverseNumber_onResponse, ChangeSacnUniverseNumber_onTimeout);
                 }
