@@ -48,7 +48,7 @@ namespace UserControls
         /// </summary>
         public void OnPartPositionPropertyChanged(Object source, EventArgs e)
         {
-            if (PartPosition == ViewModels.PartPositions.LeftPart)
+            if (PartPosition == ViewModels.PartPositions.LEFT)
             {
                 this.leftPath.Visibility = Visibility.Visible;
 
@@ -58,7 +58,7 @@ namespace UserControls
                 this.NoneTemp.Visibility = Visibility.Collapsed;
 
             }
-            else if (PartPosition == ViewModels.PartPositions.MiddlePart)
+            else if (PartPosition == ViewModels.PartPositions.MIDDLE)
             {
                 this.midPath.Visibility = Visibility.Visible;
 
@@ -68,7 +68,7 @@ namespace UserControls
                 this.NoneTemp.Visibility = Visibility.Collapsed;
 
             }
-            else if (PartPosition == ViewModels.PartPositions.RightPart)
+            else if (PartPosition == ViewModels.PartPositions.RIGHT)
             {
                 this.rightPath.Visibility = Visibility.Visible;
 
@@ -78,7 +78,7 @@ namespace UserControls
                 this.NoneTemp.Visibility = Visibility.Collapsed;
 
             }
-            else if (PartPosition == ViewModels.PartPositions.AllInOne)
+            else if (PartPosition == ViewModels.PartPositions.ALLINONE)
             {
                 Console.WriteLine("AllInOne");
                 this.allInOnePath.Visibility = Visibility.Visible;

@@ -50,7 +50,7 @@ namespace UserControls
                 allInOnePath.Visibility = Visibility.Collapsed;
                 NoneTemp.Visibility = Visibility.Collapsed;
             }
-            else if (this.PartPosition == PartPositions.MID)
+            else if (this.PartPosition == PartPositions.MIDDLE)
             {
                 midPath.Visibility = Visibility.Visible;
                 leftPath.Visibility = Visibility.Collapsed;

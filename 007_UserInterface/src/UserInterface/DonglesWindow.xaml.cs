@@ -68,7 +68,7 @@ namespace UserInterface
             VersionCompatibility versionCompatibility = viewModel.NotifyMarkDongleAsActive((ViewModels.VM_DongleWindowItem)(inActiveDonglesDataGrid.SelectedItem));
 
             string messageString = "";
-            if (versionCompatibility == VersionCompatibility.FirmwareUpdateRequired)
+            if (versionCompatibility == VersionCompatibility.TOO_OLD)
             {
                 messageString += "The firmware version on the dongle is out of date, update now?";
 
@@ -81,7 +81,7 @@ namespace UserInterface
                     viewModel.UpdateFirmware();
                 }
             }
-            else if (versionCompatibility == VersionCompatibility.BrowserUpdateRequired)
+            else if (versionCompatibility == VersionCompatibility.TOO_NEW)
             {
                 messageString += "This version of the Browser software is out of date. Download a new version from www.browser-updates.example to connect to this dongle.";
 

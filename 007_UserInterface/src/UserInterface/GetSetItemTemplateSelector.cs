@@ -34,7 +34,7 @@ namespace UserInterface
             {
                return element.FindResource("ToggleButtonDataTemplate") as System.Windows.DataTemplate;
             }
-            else if (stripItem.ItemType == ViewModels.ItemTypes.NumberTextDisplay)
+            else if (stripItem.ItemType == ViewModels.ItemTypes.NumberInputTextDisplay)
             {
                return element.FindResource("NumberInputTextDisplayDataTemplate") as System.Windows.DataTemplate;
             }

@@ -7,7 +7,6 @@ using System.Windows.Interop;
 using System.Windows.Data;
 using System.Linq;
 using CustomControls;
-using THComponents;
 using log4net;
 using Theatre;
 using System.Diagnostics;

@@ -130,7 +130,7 @@ namespace UserInterface
         {
             // Overlapping parts can't be picked up. The click is then not marked handled, so it
             // keeps bubbling.
-            if (((VM_PatchWindow_DevicePart)((FrameworkElement)sender).DataContext).PartPosition != PartPositions.Overlap)
+            if (((VM_PatchWindow_DevicePart)((FrameworkElement)sender).DataContext).PartPosition != PartPositions.NONE)
             {
                 Console.WriteLine("UI - NOTIFYING PICKED UP DEVICE PART: " + (((FrameworkElement)sender).DataContext));
                 ((VM_PatchWindow_DevicePart)((FrameworkElement)sender).DataContext).NotifyPickUp();
