@@ -13,7 +13,7 @@ namespace LANTEVIO
     { public EndReceiverException() { } }
 
     /// <summary>
-    /// Per-port settings are keyed by port number in each dictionary; only SwIn, SwOut and
+    /// Per-port settings are keyed by port number, SacnUniverse from 0 for port 1; only SwIn, SwOut and
     /// SacnUniverse are required to exist for IsValid.
     /// </summary>
     internal struct DongleSettingValue_D1D2DongleInfo : ICommonDongleInfo, IArtnetNode, IValidatableValues

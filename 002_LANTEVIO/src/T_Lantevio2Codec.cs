@@ -490,7 +490,7 @@ namespace LANTEVIO
             destinationArray[0x19] = (byte) count_;
             destinationArray[0x1a] = (byte) ((bodyLength_ + 30) >> 8);
             destinationArray[0x1b] = (byte) (bodyLength_ + 30);
-            ushort num3 = T_LantevioValueConverters.GetValue(LantevioOverTcpFunctions.LANTEVIO_TCP_SET_DONGLE_SETTING);
+            ushort num3 = T_LantevioValueConverters.GetValue(function_);
             destinationArray[0x1c] = (byte) (num3 >> 8);
             destinationArray[0x1d] = (byte) num3;
             return destinationArray;

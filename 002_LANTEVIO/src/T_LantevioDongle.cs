@@ -673,8 +673,8 @@ namespace LANTEVIO
                 // This is separate from the assignments above so that a dongle without sACN data
                 // still updates everything else. A failure here only leaves the sACN universes
                 // unchanged.
-                port1.SacnUniverseNumber = d1d2Info.SacnUniverse[1];
-                port2.SacnUniverseNumber = d1d2Info.SacnUniverse[2];
+                port1.SacnUniverseNumber = d1d2Info.SacnUniverse[0];
+                port2.SacnUniverseNumber = d1d2Info.SacnUniverse[1];
             }
             catch
             {

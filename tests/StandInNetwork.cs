@@ -1,0 +1,110 @@
+using System;
+using System.Diagnostics;
+using System.Linq;
+using System.Net;
+using System.Net.NetworkInformation;
+using System.Net.Sockets;
+using System.Threading;
+using System.Windows.Threading;
+using DongleStandIn;
+using LANTEVIO;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// Starts the stand-in dongle on 127.0.0.2, announcing to port 1008 of the first address that
+    /// the agent listens on (as it picks them: interfaces that are up), before the agent binds its
+    /// UDP ports, then starts the agent as the Browser's MainWindow
+    /// does: a running dispatcher, then InitializeNetworking.
+    /// </summary>
+    public class StandInNetwork : IDisposable
+    {
+        public static readonly IPAddress StandInAddress = IPAddress.Parse( "127.0.0.2" );
+        public const string Serial = "SN00000042";
+        public readonly StandInDongle StandIn;
+        readonly Dispatcher dispatcher;
+
+        public StandInNetwork()
+        {
+            IPAddress listened = NetworkInterface.GetAllNetworkInterfaces()
+                .Where( nic => nic.OperationalStatus == OperationalStatus.Up )
+                .SelectMany( nic => nic.GetIPProperties().UnicastAddresses )
+                .First( a => a.Address.AddressFamily == AddressFamily.InterNetwork ).Address;
+            StandIn = new StandInDongle( StandInAddress, new IPEndPoint( listened, 1008 ), Serial, "D2", "Stand-in dongle" );
+            StandIn.Start();
+
+            var ready = new ManualResetEvent( false );
+            Dispatcher created = null;
+            new Thread( () => { created = Dispatcher.CurrentDispatcher; ready.Set(); Dispatcher.Run(); } ) { IsBackground = true }.Start();
+            ready.WaitOne();
+            dispatcher = created;
+
+            CommonLibrary.UIDispatcher.DispatcherThread = dispatcher;
+            T_LantevioAgent.UiDispatcher = dispatcher;
+            T_LantevioAgent.InitializeNetworking();
+        }
+
+        /// <summary>
+        /// The stand-in as the agent knows it, once an announce has listed it.
+        /// </summary>
+        public T_LantevioDongle Dongle
+        {
+            get { return WaitFor( () => T_LantevioAgent.AllKnownDongles.FirstOrDefault( d => d.SerialNumber == Serial ) ); }
+        }
+
+        /// <summary>
+        /// The stand-in, connected through the agent and with its settings read.
+        /// </summary>
+        public T_LantevioDongle ConnectedDongle
+        {
+            get
+            {
+                T_LantevioDongle dongle = Dongle;
+                if( T_LantevioAgent.InActiveDongles.Contains( dongle ) )
+                    T_LantevioAgent.MarkDongleAsActive( dongle );
+                WaitFor( () => dongle.TcpConnection.ConnectionState == LantevioConnectionStates.TCP_CONNECTION_ESTABLISHED_HELLO_RESPONSE_RECEIVED );
+                Read( dongle );
+                return dongle;
+            }
+        }
+
+        /// <summary>
+        /// Reads the dongle's settings again, as the dongle window does.
+        /// </summary>
+        public static void Read( T_LantevioDongle dongle_ )
+        {
+            var done = new ManualResetEvent( false );
+            dongle_.GetDongleInfo( d => done.Set(), t => done.Set() );
+            Assert.True( done.WaitOne( 5000 ) );
+        }
+
+        public static T WaitFor<T>( Func<T> value_, int milliseconds_ = 10000 )
+        {
+            Stopwatch clock = Stopwatch.StartNew();
+            T value;
+            while( IsDefault( value = value_() ) )
+            {
+                Assert.True( clock.ElapsedMilliseconds < milliseconds_, "timed out" );
+                Thread.Sleep( 20 );
+            }
+            return value;
+        }
+
+        static bool IsDefault<T>( T value_ )
+        {
+            return value_ == null || value_.Equals( default( T ) );
+        }
+
+        public void Dispose()
+        {
+            StandIn.Dispose();
+            dispatcher.InvokeShutdown();
+        }
+    }
+
+    [CollectionDefinition( "Stand-in network" )]
+    public class StandInNetworkCollection : ICollectionFixture<StandInNetwork>
+    {
+    }
+}
