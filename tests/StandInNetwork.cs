@@ -8,6 +8,7 @@ using System.Threading;
 using System.Windows.Threading;
 using DongleStandIn;
 using LANTEVIO;
+using Theatre;
 using Xunit;
 
 namespace Tests
@@ -66,6 +67,42 @@ namespace Tests
                 WaitFor( () => dongle.TcpConnection.ConnectionState == LantevioConnectionStates.TCP_CONNECTION_ESTABLISHED_HELLO_RESPONSE_RECEIVED );
                 Read( dongle );
                 return dongle;
+            }
+        }
+
+        T_RDMPort rdmPort;
+
+        /// <summary>
+        /// Port 1 of the stand-in as VM_MainWindow builds it (a port of the multiverse joined to
+        /// the dongle port, on the UI thread), discovered once, with its devices initialised.
+        /// </summary>
+        public T_RDMPort RdmPort
+        {
+            get
+            {
+                lock( this )
+                {
+                    if( rdmPort == null )
+                    {
+                        T_LantevioDonglePort donglePort = ConnectedDongle.GetPort( 1 );
+                        T_RDMPort port = null;
+                        var created = new ManualResetEvent( false );
+                        Action create = () =>
+                        {
+                            port = T_Multiverse.GetInstance().CreateNewPort();
+                            port.setLANTEVIODonglePort( donglePort );
+                            created.Set();
+                        };
+                        dispatcher.BeginInvoke( create );
+                        created.WaitOne();
+                        var discovered = new ManualResetEvent( false );
+                        port.DiscoverRdmDevices( () => discovered.Set() );
+                        Assert.True( discovered.WaitOne( 20000 ) );
+                        WaitFor( () => port.DeviceList.Count >= 4 && port.DeviceList.All( d => d.IsReady ), 30000 );
+                        rdmPort = port;
+                    }
+                    return rdmPort;
+                }
             }
         }
 

@@ -59,6 +59,10 @@ namespace DongleStandIn
                 SacnUniverse[port] = 1;
                 DmxRate[port] = 40;
             }
+            // Two devices on port 1 (manufacturer ID 0x7FF0, of the range E1.20 keeps for
+            // prototypes), the second with two sub-devices; the other ports have none.
+            RdmDevices[1].Add(new StandInRdmDevice(0x7FF000000101, 0x0101, 4, 1, "Spot"));
+            RdmDevices[1].Add(new StandInRdmDevice(0x7FF000000202, 0x0202, 8, 10, "Dimmer rack", 2));
         }
 
         #region Settings the dongle keeps
