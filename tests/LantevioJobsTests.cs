@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Net;
 using System.Threading;
 using CommonLibrary;
@@ -47,19 +48,28 @@ namespace Tests
         }
 
         [Fact]
-        public void Connect_shakes_hands_pings_and_disconnects()
+        public void Connect_shakes_hands_pings_and_disconnects_through_the_states_the_client_reports()
         {
             T_LantevioDongle dongle = network.ConnectedDongle;
+            T_LantevioAgent.MarkDongleAsInactive( dongle );
+            StandInNetwork.WaitFor( () => T_LantevioAgent.InActiveDongles.Contains( dongle ) );
+            var states = new System.Collections.Generic.List<LantevioConnectionStates>();
+            dongle.TcpConnection.PropertyChanged += ( s, e ) => { if( e.PropertyName == "ConnectionState" ) lock( states ) states.Add( dongle.TcpConnection.ConnectionState ); };
             int hellos = network.StandIn.HellosAccepted;
-            Assert.True( hellos > 0 );
 
+            T_LantevioAgent.MarkDongleAsActive( dongle );
+            StandInNetwork.WaitFor( () => dongle.TcpConnection.ConnectionState == LantevioConnectionStates.TCP_CONNECTION_ESTABLISHED_HELLO_RESPONSE_RECEIVED );
+            Assert.Equal( hellos + 1, network.StandIn.HellosAccepted );
             int pings = network.StandIn.Pings;
             StandInNetwork.WaitFor( () => network.StandIn.Pings > pings + 1 );
             Assert.Equal( LantevioConnectionHealthLevels.Good, dongle.TcpConnection.ConnectionHealth );
 
             T_LantevioAgent.MarkDongleAsInactive( dongle );
             StandInNetwork.WaitFor( () => T_LantevioAgent.InActiveDongles.Contains( dongle ) );
-            Assert.Equal( LantevioConnectionStates.IDLE, dongle.TcpConnection.ConnectionState );
+            Assert.Equal( new[] {
+                LantevioConnectionStates.ESTABLISHING_TCP_CONNECTION, LantevioConnectionStates.TCP_CONNECTION_ESTABLISHED,
+                LantevioConnectionStates.TCP_CONNECTION_ESTABLISHED_HELLO_SENT, LantevioConnectionStates.TCP_CONNECTION_ESTABLISHED_HELLO_RESPONSE_RECEIVED,
+                LantevioConnectionStates.PENDING_DISCONNECTION, LantevioConnectionStates.IDLE }.Select( x => x.ToString() ), states.Select( x => x.ToString() ) );
         }
 
         [Fact]

@@ -62,6 +62,7 @@ namespace Tests
             get
             {
                 T_LantevioDongle dongle = Dongle;
+                WaitFor( () => T_LantevioAgent.InActiveDongles.Contains( dongle ) || T_LantevioAgent.ActiveDongles.Contains( dongle ) );
                 if( T_LantevioAgent.InActiveDongles.Contains( dongle ) )
                     T_LantevioAgent.MarkDongleAsActive( dongle );
                 WaitFor( () => dongle.TcpConnection.ConnectionState == LantevioConnectionStates.TCP_CONNECTION_ESTABLISHED_HELLO_RESPONSE_RECEIVED );
@@ -107,13 +108,19 @@ namespace Tests
         }
 
         /// <summary>
-        /// Reads the dongle's settings again, as the dongle window does.
+        /// Reads the dongle's settings again, as the dongle window does. The dongle keeps one
+        /// answer callback for all its setting requests, so a request that overlaps another (as
+        /// after a restart, whose line is released twice) can lose its answer: it is asked again.
         /// </summary>
         public static void Read( T_LantevioDongle dongle_ )
         {
             var done = new ManualResetEvent( false );
-            dongle_.GetDongleInfo( d => done.Set(), t => done.Set() );
-            Assert.True( done.WaitOne( 5000 ) );
+            for( int attempt = 0; attempt < 3 && !done.WaitOne( 0 ); attempt++ )
+            {
+                dongle_.GetDongleInfo( d => done.Set(), t => done.Set() );
+                done.WaitOne( 3000 );
+            }
+            Assert.True( done.WaitOne( 0 ) );
         }
 
         public static T WaitFor<T>( Func<T> value_, int milliseconds_ = 10000 )

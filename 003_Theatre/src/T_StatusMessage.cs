@@ -138,9 +138,9 @@ namespace Theatre
 
                 T_RDMCodec codec = new T_RDMCodec();
                 // m_rdmMessageHandler must be non-null whenever supportGetStatusDescription is
-                // true, because it is dereferenced here with no check. The final false argument
-                // and the null state are passed through unchanged.
-                m_rdmMessageHandler.QueueRDMMessage(codec.Encode(statusIdDescriptionRequest), RDMRxHandlerFunction, null, false);
+                // true, because it is dereferenced here with no check. A timeout of the request
+                // leaves the message with its local text.
+                m_rdmMessageHandler.QueueRDMMessage(codec.Encode(statusIdDescriptionRequest), RDMRxHandlerFunction, (timeoutType_, information_) => { }, false);
             }
 
             // Message starts as the locally built text. The device reply appends to whatever
