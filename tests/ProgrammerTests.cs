@@ -39,7 +39,7 @@ namespace Tests
         {
             Assert.Equal( 2, Programmer.Program.Main( new[] { "127.0.0.5" } ) );
             Assert.Equal( 2, Programmer.Program.Main( new[] { "dongle", "255.0.0.0" } ) );
-            Assert.Equal( 3, Programmer.Program.Main( new[] { "203.0.113.77", "255.255.255.255" } ) );
+            Assert.Equal( 3, Programmer.Program.Main( new[] { "127.0.0.5", "255.255.255.255" } ) );
         }
     }
 }
