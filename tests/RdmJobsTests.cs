@@ -21,10 +21,8 @@ namespace Tests
         [Fact]
         public void Discovery_finds_both_devices_with_their_device_info()
         {
-            T_RDMPort port = network.RdmPort;
-
-            T_RDMDevice spot = port.DeviceList.Single( d => d.UID == 0x7FF000000101 && d.SubDeviceAddress == 0 );
-            T_RDMDevice rack = port.DeviceList.Single( d => d.UID == 0x7FF000000202 && d.SubDeviceAddress == 0 );
+            T_RDMDevice spot = Device( Spot );
+            T_RDMDevice rack = Device( Rack );
             Assert.Equal( 4, spot.DMX512Footprint );
             Assert.Equal( (ushort?)1, spot.DMX512StartAddress );
             Assert.Equal( 8, rack.DMX512Footprint );
@@ -32,6 +30,13 @@ namespace Tests
             Assert.Equal( "Device Model ID: 0101", System.Text.Encoding.ASCII.GetString( spot.FindInPidList( (ushort)ParameterIdDefines.DEVICE_MODEL_DESCRIPTION ).Data ) );
         }
     
+        const ulong Spot = 0x7FF000000101, Rack = 0x7FF000000202;
+
+        T_RDMDevice Device( ulong uid_, ushort subDevice_ = 0 )
+        {
+            return network.RdmPort.DeviceList.Single( d => d.UID == uid_ && d.SubDeviceAddress == subDevice_ );
+        }
+
         StandInRdmDevice StandInDevice( ulong uid_ )
         {
             return network.StandIn.RdmDevices[ 1 ].Single( d => d.Uid == uid_ );
@@ -80,19 +85,19 @@ namespace Tests
         [Fact]
         public void Get_set_items_read_and_change_the_label_and_start_address_and_refuse_out_of_range_values()
         {
-            T_RDMDevice rack = network.RdmPort.DeviceList.Single( d => d.UID == 0x7FF000000202 && d.SubDeviceAddress == 0 );
+            T_RDMDevice rack = Device( Rack );
             T_PID label = Pid( rack, ParameterIdDefines.DEVICE_LABEL ), address = Pid( rack, ParameterIdDefines.DMX_START_ADDRESS );
 
-            Assert.Equal( StandInDevice( 0x7FF000000202 ).Label, Get( rack, label ) );
+            Assert.Equal( StandInDevice( Rack ).Label, Get( rack, label ) );
             Assert.True( Set( rack, label, "Rack left" ) );
             Assert.True( Set( rack, address, "100" ) );
 
             Assert.Equal( "Rack left", Get( rack, label ) );
             Assert.Equal( "100 ", Get( rack, address ) );
-            Assert.Equal( 100, StandInDevice( 0x7FF000000202 ).StartAddress );
+            Assert.Equal( 100, StandInDevice( Rack ).StartAddress );
             Assert.False( Set( rack, address, "70000" ) );
             Assert.False( Set( rack, address, "600" ) );
-            Assert.Equal( 100, StandInDevice( 0x7FF000000202 ).StartAddress );
+            Assert.Equal( 100, StandInDevice( Rack ).StartAddress );
             Assert.True( Set( rack, address, "10" ) && Set( rack, label, "Dimmer rack" ) );
         }
 
@@ -100,7 +105,7 @@ namespace Tests
         public void Sensor_definition_and_present_value_come_from_the_device()
         {
             T_RDMPort port = network.RdmPort;
-            T_RDMDevice spot = port.DeviceList.Single( d => d.UID == 0x7FF000000101 && d.SubDeviceAddress == 0 );
+            T_RDMDevice spot = Device( Spot );
             ISensor sensor = StandInNetwork.WaitFor( () => spot.Sensors.FirstOrDefault() );
 
             Assert.Equal( "Temperature", sensor.Description );
@@ -109,7 +114,7 @@ namespace Tests
             Assert.Equal( 60, sensor.NormalMax );
 
             byte[] levels = new byte[ 512 ];
-            levels[ StandInDevice( 0x7FF000000101 ).StartAddress - 1 ] = 128;
+            levels[ StandInDevice( Spot ).StartAddress - 1 ] = 128;
             port.DmxBuffer = levels;
             StandInNetwork.WaitFor( () => network.StandIn.LastDmxFrame[ 1 ] != null && network.StandIn.LastDmxFrame[ 1 ].SequenceEqual( levels ) );
             sensor.RetrieveSensorValue();
@@ -121,15 +126,15 @@ namespace Tests
         public void Over_temperature_status_message_reaches_the_device_and_its_port()
         {
             T_RDMPort port = network.RdmPort;
-            T_RDMDevice spot = port.DeviceList.Single( d => d.UID == 0x7FF000000101 && d.SubDeviceAddress == 0 );
+            T_RDMDevice spot = Device( Spot );
 
             byte[] levels = new byte[ 512 ];
-            levels[ StandInDevice( 0x7FF000000101 ).StartAddress - 1 ] = 255;
+            levels[ StandInDevice( Spot ).StartAddress - 1 ] = 255;
             port.DmxBuffer = levels;
 
             IStatusMessage message = StandInNetwork.WaitFor( () => spot.StatusMessages.FirstOrDefault(), 15000 );
             Assert.StartsWith( "Warning from Root: Sensor Number 0 Over Temp at 80 degrees C. ", message.Message );
-            Assert.Equal( 0x7FF000000101UL, message.DeviceUid );
+            Assert.Equal( Spot, message.DeviceUid );
             StandInNetwork.WaitFor( () => port.StatusMessages.FirstOrDefault( m => m.DeviceUid == spot.UID && m.Message.Contains( "Over Temp at 80" ) ) );
             Assert.True( spot.RdmAlarmsCount > 0 );
             port.DmxBuffer = new byte[ 512 ];
@@ -139,7 +144,7 @@ namespace Tests
         public void Patch_lists_the_devices_and_moves_one_and_a_refused_address_fails()
         {
             IDMXPatchable port = network.RdmPort;
-            IDMXAddressable spot = port.AllDevices.Cast<T_RDMDevice>().Single( d => d.UID == 0x7FF000000101 && d.SubDeviceAddress == 0 );
+            IDMXAddressable spot = port.AllDevices.Cast<T_RDMDevice>().Single( d => d.UID == Spot && d.SubDeviceAddress == 0 );
             Assert.Equal( 4, port.AllDevices.Count );
             Assert.Equal( 4, spot.DMX512Footprint );
 
@@ -148,12 +153,12 @@ namespace Tests
             spot.SetDMXAddressFailed += ( s, e ) => moved = false;
             spot.DMX512StartAddress = 200;
             Assert.True( StandInNetwork.WaitFor( () => moved ) );
-            Assert.Equal( 200, StandInDevice( 0x7FF000000101 ).StartAddress );
+            Assert.Equal( 200, StandInDevice( Spot ).StartAddress );
 
             moved = null;
             spot.DMX512StartAddress = 0;
             Assert.False( StandInNetwork.WaitFor( () => moved ) );
-            Assert.Equal( 200, StandInDevice( 0x7FF000000101 ).StartAddress );
+            Assert.Equal( 200, StandInDevice( Spot ).StartAddress );
             StandInNetwork.WaitFor( () => T_RDMAlert.Alerts.FirstOrDefault( a => a.Description == "NACK on PID 0xF0 - NR_DATA_OUT_OF_RANGE" ) );
             moved = null;
             spot.DMX512StartAddress = 1;
@@ -163,15 +168,14 @@ namespace Tests
         [Fact]
         public void Sub_devices_of_a_device_are_found_and_initialised()
         {
-            T_RDMPort port = network.RdmPort;
-            T_RDMDevice rack = port.DeviceList.Single( d => d.UID == 0x7FF000000202 && d.SubDeviceAddress == 0 );
+            T_RDMDevice rack = Device( Rack );
 
             Assert.Equal( 2, rack.SubDeviceCount );
             Assert.Equal( new ushort[] { 1, 2 }, rack.SubDeviceManager.SubDevices.Select( d => d.SubDeviceAddress ).OrderBy( a => a ) );
-            T_RDMDevice second = port.DeviceList.Single( d => d.UID == 0x7FF000000202 && d.SubDeviceAddress == 2 );
+            T_RDMDevice second = Device( Rack, 2 );
             Assert.True( second.IsSubDevice );
             Assert.Equal( 1, second.DMX512Footprint );
-            Assert.Equal( (ushort?)StandInDevice( 0x7FF000000202 ).SubDevices[ 1 ].StartAddress, second.DMX512StartAddress );
+            Assert.Equal( (ushort?)StandInDevice( Rack ).SubDevices[ 1 ].StartAddress, second.DMX512StartAddress );
         }
     }
 }

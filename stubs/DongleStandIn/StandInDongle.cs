@@ -465,12 +465,12 @@ namespace DongleStandIn
             return value_ >= bandStart_ && value_ <= bandStart_ + 999;
         }
 
-        static ushort Get16(byte[] bytes_, int at_)
+        internal static ushort Get16(byte[] bytes_, int at_)
         {
             return (ushort)((bytes_[at_] << 8) | bytes_[at_ + 1]);
         }
 
-        static void Put16(byte[] bytes_, int at_, ushort value_)
+        internal static void Put16(byte[] bytes_, int at_, ushort value_)
         {
             bytes_[at_] = (byte)(value_ >> 8);
             bytes_[at_ + 1] = (byte)value_;

@@ -24,7 +24,7 @@ namespace DongleStandIn
 
         ulong Uid
         {
-            get { return MacAddress.Aggregate(0UL, (uid, b) => (uid << 8) | b); }
+            get { return ReadUid(MacAddress, 0); }
         }
 
         /// <summary>
@@ -84,9 +84,8 @@ namespace DongleStandIn
         {
             if (request_.Length < 14 || request_.Length != 14 + request_[13])
                 return null;
-            ulong destination = request_.Take(6).Aggregate(0UL, (uid, b) => (uid << 8) | b);
-            byte[] response = Wire(port_, Request(destination, request_[10], (ushort)((request_[8] << 8) | request_[9]),
-                (ushort)((request_[11] << 8) | request_[12]), request_.Skip(14).ToArray()));
+            ulong destination = ReadUid(request_, 0);
+            byte[] response = Wire(port_, Request(destination, request_[10], Get16(request_, 8), Get16(request_, 11), request_.Skip(14).ToArray()));
             if (response == null || response[0] != StandInRdmDevice.StartCode || !StandInRdmDevice.ChecksumIsValid(response))
                 return null;
             // Source UID, response type, message count, sub-device, command class, PID, PDL, data.
@@ -134,9 +133,14 @@ namespace DongleStandIn
             return line;
         }
 
-        static byte[] UidBytes(ulong uid_)
+        internal static byte[] UidBytes(ulong uid_)
         {
             return Enumerable.Range(0, 6).Select(i => (byte)(uid_ >> (40 - 8 * i))).ToArray();
+        }
+
+        internal static ulong ReadUid(byte[] bytes_, int at_)
+        {
+            return bytes_.Skip(at_).Take(6).Aggregate(0UL, (uid, b) => (uid << 8) | b);
         }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using static DongleStandIn.StandInDongle;
 
 namespace DongleStandIn
 {
@@ -67,8 +68,8 @@ namespace DongleStandIn
 
             UpdateSensor(dmxLevels_);
             byte commandClass = packet_[20];
-            ushort subDevice = (ushort)((packet_[18] << 8) | packet_[19]);
-            ushort pid = (ushort)((packet_[21] << 8) | packet_[22]);
+            ushort subDevice = Get16(packet_, 18);
+            ushort pid = Get16(packet_, 21);
             byte[] data = packet_.Skip(24).Take(packet_[23]).ToArray();
 
             if (commandClass == DiscoveryCommand)
@@ -202,7 +203,7 @@ namespace DongleStandIn
                 case PidStatusIdDescription:
                     if (data_.Length != 2) return null;
                     nack_ = NrDataOutOfRange;
-                    return ((data_[0] << 8) | data_[1]) == StsOverTemperature ? Encoding.ASCII.GetBytes("Sensor %d over temp at %d degrees C") : null;
+                    return Get16(data_, 0) == StsOverTemperature ? Encoding.ASCII.GetBytes("Sensor %d over temp at %d degrees C") : null;
             }
             nack_ = NrUnknownPid;
             return null;
@@ -219,7 +220,7 @@ namespace DongleStandIn
                     return new byte[0];
                 case PidDmxStartAddress:
                     if (data_.Length != 2) return null;
-                    ushort address = (ushort)((data_[0] << 8) | data_[1]);
+                    ushort address = Get16(data_, 0);
                     nack_ = NrDataOutOfRange;
                     if (Footprint == 0 || address < 1 || address > 512) return null;
                     StartAddress = address;
@@ -306,7 +307,7 @@ namespace DongleStandIn
             packet[1] = SubStartCode;
             packet[2] = (byte)(24 + data_.Length);
             Array.Copy(request_, 9, packet, 3, 6);
-            Array.Copy(Enumerable.Range(0, 6).Select(i => (byte)(Uid >> (40 - 8 * i))).ToArray(), 0, packet, 9, 6);
+            UidBytes(Uid).CopyTo(packet, 9);
             packet[15] = request_[15];
             packet[16] = responseType_;
             packet[18] = request_[18];
@@ -335,20 +336,9 @@ namespace DongleStandIn
             return sum == ((packet_[packet_.Length - 2] << 8) | packet_[packet_.Length - 1]);
         }
 
-        static ulong ReadUid(byte[] bytes_, int at_)
-        {
-            return bytes_.Skip(at_).Take(6).Aggregate(0UL, (uid, b) => (uid << 8) | b);
-        }
-
         static byte[] Bytes16(ushort value_)
         {
             return new[] { (byte)(value_ >> 8), (byte)value_ };
-        }
-
-        static void Put16(byte[] bytes_, int at_, ushort value_)
-        {
-            bytes_[at_] = (byte)(value_ >> 8);
-            bytes_[at_ + 1] = (byte)value_;
         }
     }
 }
