@@ -110,7 +110,8 @@ namespace Tests
         /// <summary>
         /// Reads the dongle's settings again, as the dongle window does. The dongle keeps one
         /// answer callback for all its setting requests, so a request that overlaps another (as
-        /// after a restart, whose line is released twice) can lose its answer: it is asked again.
+        /// after a restart, whose line the restart releases and its request's timeout releases again
+        /// when the session ends) can lose its answer: it is asked again.
         /// </summary>
         public static void Read( T_LantevioDongle dongle_ )
         {

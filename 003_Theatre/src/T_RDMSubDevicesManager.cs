@@ -184,7 +184,7 @@ namespace Theatre
                     throw new System.Exception("T_RDMSubDevicesManager::RDMRxHandlerFunction Entered GET:ACK_TIMER");
                 }
                 else if (receivedMessage.PortID == (byte)ResponseTypeDefines.RESPONSE_TYPE_ACK ||
-                           receivedMessage.PortID == (byte)ResponseTypeDefines.RESPONSE_TYPE_ACK) 
+                           receivedMessage.PortID == (byte)ResponseTypeDefines.RESPONSE_TYPE_ACK_OVERFLOW) 
                 {
 
                     ushort pid = receivedMessage.ParameterID;

@@ -1,3 +1,4 @@
+// Stand-in for an Ethernet-DMX dongle (a device): the program that runs StandInDongle.
 using System;
 using System.Net;
 

@@ -164,7 +164,7 @@ namespace DongleStandIn
                         answer = UdpDatagram(Get16(datagram, 24), TcpGetResponse, GetSetting(body));
                     else if (InBand(function, TcpSet))
                         answer = UdpDatagram(Get16(datagram, 24), TcpSetResponse, SetSetting(body, out restart));
-                    if (answer != null)
+                    if (answer != null && !restart)
                         udpClient.Send(answer, answer.Length, new IPEndPoint(from.Address, 1008));
                 }
             }
@@ -249,10 +249,12 @@ namespace DongleStandIn
                     }
                     else if (InBand(function, TcpSet))
                     {
+                        // A restarting dongle drops the session without answering.
                         bool restart;
-                        Send(stream, count, TcpSetResponse, SetSetting(body, out restart), true);
+                        byte[] answer = SetSetting(body, out restart);
                         if (restart)
                             return;
+                        Send(stream, count, TcpSetResponse, answer, true);
                     }
                     else if (InBand(function, TcpCommand) && body.Length >= 3)
                     {

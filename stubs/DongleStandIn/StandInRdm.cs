@@ -1,3 +1,4 @@
+// Stand-in for an Ethernet-DMX dongle (a device): its RDM pass-through to the stand-in responders.
 using System.Collections.Generic;
 using System.Linq;
 

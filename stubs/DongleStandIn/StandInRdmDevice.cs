@@ -1,3 +1,4 @@
+// Stand-in for an RDM lighting device (a device) on a stand-in dongle port.
 using System;
 using System.Collections.Generic;
 using System.Linq;

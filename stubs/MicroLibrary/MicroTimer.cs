@@ -25,7 +25,7 @@ namespace MicroLibrary
 
         private readonly long intervalMicroseconds;
         private volatile bool running;
-        private Thread thread;
+        private volatile Thread thread;
 
         public MicroTimer( long timerIntervalInMicroseconds_ )
         {
@@ -69,7 +69,8 @@ namespace MicroLibrary
         {
             Stopwatch clock = Stopwatch.StartNew();
             long next = intervalMicroseconds;
-            while( running )
+            // A thread that a restart has replaced ends here, so only one thread runs the timer.
+            while( running && thread == Thread.CurrentThread )
             {
                 long now = clock.ElapsedTicks * 1000000L / Stopwatch.Frequency;
                 if( now < next )
