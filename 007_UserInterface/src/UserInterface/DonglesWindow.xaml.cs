@@ -78,7 +78,7 @@ namespace UserInterface
 
                 if (messageBoxResult == MessageBoxResult.Yes)
                 {
-                    viewModel.UpdateFirmware();
+                    ((ViewModels.VM_DongleWindowItem)inActiveDonglesDataGrid.SelectedItem).NotifyUpdateFirmwareApply();
                 }
             }
             else if (versionCompatibility == VersionCompatibility.TOO_NEW)
