@@ -269,9 +269,11 @@ namespace ViewModels
                     VM_PortNode viewModelNode = new VM_PortNode(null);
                     T_Multiverse multiverse = T_Multiverse.GetInstance();
 
-                    viewModelNode.PhysicalPort = dongle_.GetPort(i);
+                    // The logical port is joined to its dongle port first: a dongle that already
+                    // reports an attached UID adds that device when PhysicalPort is set.
                     viewModelNode.LogicalPort = multiverse.CreateNewPort();
-                    viewModelNode.LogicalPort.setLANTEVIODonglePort(viewModelNode.PhysicalPort);
+                    viewModelNode.LogicalPort.setLANTEVIODonglePort(dongle_.GetPort(i));
+                    viewModelNode.PhysicalPort = dongle_.GetPort(i);
                     viewModelNode.NodeState = r_NodeStates.UNAVAILABLE;
 
                     foreach (ITraversableTreeNode traversableNode in m_canvasPortNodes)

@@ -535,7 +535,8 @@ namespace UiHandlers
                 //ContentPresenter Position
 
                 FrameworkElement element = (FrameworkElement)PopupMenuOver;
-                Point p = element.TranslatePoint(new Point(0, 0), window);
+                // The menu shares the workspace's row, so its margin counts from the scroll viewer.
+                Point p = element.TranslatePoint(new Point(0, 0), scrollViewer);
 
                 bool pmCurrentlyVisible = PopupMenuVisible;
                 if (!pmCurrentlyVisible)

@@ -30,6 +30,7 @@ namespace UserControls
             bool isDevice = m_deviceNode != null && m_deviceNode.Device != null;
 
             Button_PortSettings.Visibility = ShowIf(m_portNode != null && m_portNode.PhysicalPort != null);
+            Button_Discover.Visibility = ShowIf(m_portNode != null && m_portNode.CanDiscover);
             Button_Patch.Visibility = ShowIf(isPort);
             Button_RdmGetSet.Visibility = ShowIf(isDevice);
             Button_Sensors.Visibility = ShowIf(isDevice);
@@ -59,6 +60,12 @@ namespace UserControls
         private void Button_PortSettings_Click(object sender, RoutedEventArgs e)
         {
             new PortSettingsWindow(m_portNode).Show();
+        }
+
+        private void Button_Discover_Click(object sender, RoutedEventArgs e)
+        {
+            m_portNode.NotifyDiscoveryStart();
+            m_portNode.LogicalPort.DiscoverRdmDevices(m_portNode.NotifyDiscoveryComplete);
         }
 
         private void Button_Patch_Click(object sender, RoutedEventArgs e)

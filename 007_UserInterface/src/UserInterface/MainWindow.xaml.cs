@@ -28,6 +28,7 @@ namespace UserInterface
         SolidColorBrush borderSolidColorBrush = new SolidColorBrush(Color.FromRgb(100, 100, 100));
         Thickness thickness = new Thickness(0.5);
         internal const int GridSquareSize = 50;
+        const int GridSquaresPerSide = 60;
 
         public MainWindow()
         {
@@ -62,8 +63,23 @@ namespace UserInterface
             }));
         }
 
+        /// <summary>
+        /// Fills the workspace with grid squares. They give it its size: the extent that the
+        /// scroll bars and the Pan tool move over, and the area that nodes are placed and dragged
+        /// in. The panel's background takes the presses that start a pan.
+        /// </summary>
         private void SyncGridLinesInGrid()
         {
+            gridLinesUniformGrid.Width = GridSquaresPerSide * GridSquareSize;
+            gridLinesUniformGrid.Height = GridSquaresPerSide * GridSquareSize;
+            gridLinesUniformGrid.Children.Clear();
+            for (int i = 0; i < GridSquaresPerSide * GridSquaresPerSide; i++)
+            {
+                gridLinesUniformGrid.Children.Add(new Border() { Width = GridSquareSize, Height = GridSquareSize, BorderBrush = borderSolidColorBrush, BorderThickness = thickness });
+            }
+
+            // Handler_Workspace reads the workspace's size as soon as it is made.
+            UpdateLayout();
         }
 
         #region Events
