@@ -22,6 +22,8 @@ namespace UserInterface
             
             viewModel = new VM_GetSetWindow(m_device);
             DataContext = viewModel;
+            // OK commits, and the view model raises DialogResult once the commit is done.
+            viewModel.PropertyChanged += (sender_, e_) => { if (e_.PropertyName == "DialogResult") DialogResult = true; };
 
             // Bind the title to the device/device label
             Binding bind = new Binding("Device.DisplayLabel");
@@ -80,8 +82,9 @@ namespace UserInterface
         }
 
         /// <summary>
-        /// Shared by the button template and the Set button of the text box template. In both, the
-        /// button inherits the item view model as its DataContext.
+        /// Shared by the button template, the Set button of the text box template and the Get
+        /// button of the number input template. In each, the button inherits the item view model
+        /// as its DataContext.
         /// </summary>
         private void GetSetItem_Button_Click(object sender, RoutedEventArgs e)
         {
