@@ -250,7 +250,13 @@ namespace ViewModels.PortWindow
                     break;
 
                 case DongleModels.B2_Single_Port:
-                    if (m_donglePort.DmxSource == DmxModes.DMX_OFF)
+                case DongleModels.D1:
+                case DongleModels.D2:
+                case DongleModels.D1p:
+                case DongleModels.D1e:
+                case DongleModels.A2:
+                    // The modes that these models list no item for show as Unassigned.
+                    if (m_donglePort.DmxSource == DmxModes.DMX_OFF || m_donglePort.DmxSource == DmxModes.DMX_INPUT || m_donglePort.DmxSource == DmxModes.DMX_STREAM_NOT_AVAILABLE || m_donglePort.DmxSource == DmxModes.UNKNOWN)
                     {
                         AddUnassignedToDmxSourcesComboBox();
                     }
@@ -324,9 +330,9 @@ namespace ViewModels.PortWindow
         {
             // Selection order matters: each branch only sets a value when its case applies, and
             // the final fallback fills whatever is still null.
-            if (m_donglePort.Dongle.ModelName == DongleModels.Mock || m_donglePort.Dongle.ModelName == DongleModels.Title_B2S2 || m_donglePort.Dongle.ModelName == DongleModels.B2_Single_Port)
+            if (m_donglePort.Dongle.ModelName == DongleModels.Mock || m_donglePort.Dongle.ModelName == DongleModels.Title_B2S2 || m_donglePort.Dongle.ModelName == DongleModels.B2_Single_Port || m_donglePort.Dongle.ModelName == DongleModels.D1 || m_donglePort.Dongle.ModelName == DongleModels.D2 || m_donglePort.Dongle.ModelName == DongleModels.D1p || m_donglePort.Dongle.ModelName == DongleModels.D1e || m_donglePort.Dongle.ModelName == DongleModels.A2)
             {// For Mock and Title Dongle: If an unassigned mode exists, show as selected
-                if (m_donglePort.DmxSource == DmxModes.DMX_OFF)
+                if (m_donglePort.DmxSource == DmxModes.DMX_OFF || m_donglePort.DmxSource == DmxModes.DMX_INPUT || m_donglePort.DmxSource == DmxModes.DMX_STREAM_NOT_AVAILABLE || m_donglePort.DmxSource == DmxModes.UNKNOWN)
                 {
                     SelectedComboBoxDmxSource = ComboBoxDmxSources.Where(item => (DmxModes)item.Tag == DmxModes.UNASSIGNED).First();
                 }
@@ -403,7 +409,7 @@ namespace ViewModels.PortWindow
                 m_pendingApplyChangesCount += 2; // because these models do DMX change on port 1 and port 2 
                 
             }
-            else if (m_donglePort.Dongle.ModelName == DongleModels.Mock || m_donglePort.Dongle.ModelName == DongleModels.Title_B2S1 || m_donglePort.Dongle.ModelName == DongleModels.B2_Single_Port)
+            else if (m_donglePort.Dongle.ModelName == DongleModels.Mock || m_donglePort.Dongle.ModelName == DongleModels.Title_B2S1 || m_donglePort.Dongle.ModelName == DongleModels.B2_Single_Port || m_donglePort.Dongle.ModelName == DongleModels.D1 || m_donglePort.Dongle.ModelName == DongleModels.D2 || m_donglePort.Dongle.ModelName == DongleModels.D1p || m_donglePort.Dongle.ModelName == DongleModels.D1e || m_donglePort.Dongle.ModelName == DongleModels.A2)
             {
                 m_pendingApplyChangesCount++;
             }
@@ -613,7 +619,7 @@ namespace ViewModels.PortWindow
                 m_donglePort.Dongle.GetPort(1).SetDmxSource(selectedMode, ChangeDmxSource_onResponse, ChangeDmxSource_onTimeout);
                 m_donglePort.Dongle.GetPort(2).SetDmxSource(selectedMode, ChangeDmxSource_onResponse, ChangeDmxSource_onTimeout);
             }
-            else if (m_donglePort.Dongle.ModelName == DongleModels.B2_Single_Port || m_donglePort.Dongle.ModelName == DongleModels.Title_B2S1)
+            else if (m_donglePort.Dongle.ModelName == DongleModels.B2_Single_Port || m_donglePort.Dongle.ModelName == DongleModels.Title_B2S1 || m_donglePort.Dongle.ModelName == DongleModels.D1 || m_donglePort.Dongle.ModelName == DongleModels.D2 || m_donglePort.Dongle.ModelName == DongleModels.D1p || m_donglePort.Dongle.ModelName == DongleModels.D1e || m_donglePort.Dongle.ModelName == DongleModels.A2)
             {
                 m_donglePort.SetDmxSource(selectedMode, ChangeDmxSource_onResponse, ChangeDmxSource_onTimeout);
             }
@@ -664,7 +670,7 @@ namespace ViewModels.PortWindow
                     m_donglePort.Dongle.GetPort(2).SetArtnetUniverseNumber((ushort)EditableArtnetUniverseNumber, ChangeArtnetUniverseNumber_onResponse, ChangeArtnetUniverseNumber_onTimeout);
                 }
             }
-            else if (m_donglePort.Dongle.ModelName == DongleModels.B2_Single_Port || m_donglePort.Dongle.ModelName == DongleModels.Mock || m_donglePort.Dongle.ModelName == DongleModels.Title_B2S2 || m_donglePort.Dongle.ModelName == DongleModels.Title_B2S1)
+            else if (m_donglePort.Dongle.ModelName == DongleModels.B2_Single_Port || m_donglePort.Dongle.ModelName == DongleModels.Mock || m_donglePort.Dongle.ModelName == DongleModels.Title_B2S2 || m_donglePort.Dongle.ModelName == DongleModels.Title_B2S1 || m_donglePort.Dongle.ModelName == DongleModels.D1 || m_donglePort.Dongle.ModelName == DongleModels.D2 || m_donglePort.Dongle.ModelName == DongleModels.D1p || m_donglePort.Dongle.ModelName == DongleModels.D1e || m_donglePort.Dongle.ModelName == DongleModels.A2)
             {
                 m_donglePort.SetArtnetUniverseNumber((ushort)EditableArtnetUniverseNumber, ChangeArtnetUniverseNumber_onResponse, ChangeArtnetUniverseNumber_onTimeout);
             }
@@ -704,7 +710,7 @@ namespace ViewModels.PortWindow
                     m_donglePort.Dongle.GetPort(2).SetSACNUniverse((ushort)EditableSacnUniverseNumber, ChangeSacnUniverseNumber_onResponse, ChangeSacnUniverseNumber_onTimeout);
                 }
             }
-            else if (m_donglePort.Dongle.ModelName == DongleModels.B2_Single_Port || m_donglePort.Dongle.ModelName == DongleModels.Mock || m_donglePort.Dongle.ModelName == DongleModels.Title_B2S2 || m_donglePort.Dongle.ModelName == DongleModels.Title_B2S1)
+            else if (m_donglePort.Dongle.ModelName == DongleModels.B2_Single_Port || m_donglePort.Dongle.ModelName == DongleModels.Mock || m_donglePort.Dongle.ModelName == DongleModels.Title_B2S2 || m_donglePort.Dongle.ModelName == DongleModels.Title_B2S1 || m_donglePort.Dongle.ModelName == DongleModels.D1 || m_donglePort.Dongle.ModelName == DongleModels.D2 || m_donglePort.Dongle.ModelName == DongleModels.D1p || m_donglePort.Dongle.ModelName == DongleModels.D1e || m_donglePort.Dongle.ModelName == DongleModels.A2)
             {
                 m_donglePort.SetSACNUniverse((ushort)EditableSacnUniverseNumber, ChangeSacnUniverseNumber_onResponse, ChangeSacnUniverseNumber_onTimeout);
             }
