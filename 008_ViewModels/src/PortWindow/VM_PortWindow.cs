@@ -211,6 +211,18 @@ namespace ViewModels.PortWindow
         private Timer m_donglePendingRestartTimer = new Timer();
         #endregion Properties
 
+        /// <summary>
+        /// The models that show each port on its own, so that the window edits its own port only.
+        /// </summary>
+        private bool IsOwnPortModel
+        {
+            get
+            {
+                DongleModels model = m_donglePort.Dongle.ModelName;
+                return model == DongleModels.D1 || model == DongleModels.D2 || model == DongleModels.D1p || model == DongleModels.D1e || model == DongleModels.A2;
+            }
+        }
+
         #region CONSTRUCTORS
         public VM_PortWindow(LANTEVIO.T_LantevioDonglePort donglePort_)
         {
@@ -330,9 +342,9 @@ namespace ViewModels.PortWindow
         {
             // Selection order matters: each branch only sets a value when its case applies, and
             // the final fallback fills whatever is still null.
-            if (m_donglePort.Dongle.ModelName == DongleModels.Mock || m_donglePort.Dongle.ModelName == DongleModels.Title_B2S2 || m_donglePort.Dongle.ModelName == DongleModels.B2_Single_Port || m_donglePort.Dongle.ModelName == DongleModels.D1 || m_donglePort.Dongle.ModelName == DongleModels.D2 || m_donglePort.Dongle.ModelName == DongleModels.D1p || m_donglePort.Dongle.ModelName == DongleModels.D1e || m_donglePort.Dongle.ModelName == DongleModels.A2)
+            if (m_donglePort.Dongle.ModelName == DongleModels.Mock || m_donglePort.Dongle.ModelName == DongleModels.Title_B2S2 || m_donglePort.Dongle.ModelName == DongleModels.B2_Single_Port || IsOwnPortModel)
             {// For Mock and Title Dongle: If an unassigned mode exists, show as selected
-                if (m_donglePort.DmxSource == DmxModes.DMX_OFF || m_donglePort.DmxSource == DmxModes.DMX_INPUT || m_donglePort.DmxSource == DmxModes.DMX_STREAM_NOT_AVAILABLE || m_donglePort.DmxSource == DmxModes.UNKNOWN)
+                if (ComboBoxDmxSources.Any(item => (DmxModes)item.Tag == DmxModes.UNASSIGNED))
                 {
                     SelectedComboBoxDmxSource = ComboBoxDmxSources.Where(item => (DmxModes)item.Tag == DmxModes.UNASSIGNED).First();
                 }
@@ -409,7 +421,7 @@ namespace ViewModels.PortWindow
                 m_pendingApplyChangesCount += 2; // because these models do DMX change on port 1 and port 2 
                 
             }
-            else if (m_donglePort.Dongle.ModelName == DongleModels.Mock || m_donglePort.Dongle.ModelName == DongleModels.Title_B2S1 || m_donglePort.Dongle.ModelName == DongleModels.B2_Single_Port || m_donglePort.Dongle.ModelName == DongleModels.D1 || m_donglePort.Dongle.ModelName == DongleModels.D2 || m_donglePort.Dongle.ModelName == DongleModels.D1p || m_donglePort.Dongle.ModelName == DongleModels.D1e || m_donglePort.Dongle.ModelName == DongleModels.A2)
+            else if (m_donglePort.Dongle.ModelName == DongleModels.Mock || m_donglePort.Dongle.ModelName == DongleModels.Title_B2S1 || m_donglePort.Dongle.ModelName == DongleModels.B2_Single_Port || IsOwnPortModel)
             {
                 m_pendingApplyChangesCount++;
             }
@@ -619,7 +631,7 @@ namespace ViewModels.PortWindow
                 m_donglePort.Dongle.GetPort(1).SetDmxSource(selectedMode, ChangeDmxSource_onResponse, ChangeDmxSource_onTimeout);
                 m_donglePort.Dongle.GetPort(2).SetDmxSource(selectedMode, ChangeDmxSource_onResponse, ChangeDmxSource_onTimeout);
             }
-            else if (m_donglePort.Dongle.ModelName == DongleModels.B2_Single_Port || m_donglePort.Dongle.ModelName == DongleModels.Title_B2S1 || m_donglePort.Dongle.ModelName == DongleModels.D1 || m_donglePort.Dongle.ModelName == DongleModels.D2 || m_donglePort.Dongle.ModelName == DongleModels.D1p || m_donglePort.Dongle.ModelName == DongleModels.D1e || m_donglePort.Dongle.ModelName == DongleModels.A2)
+            else if (m_donglePort.Dongle.ModelName == DongleModels.B2_Single_Port || m_donglePort.Dongle.ModelName == DongleModels.Title_B2S1 || IsOwnPortModel)
             {
                 m_donglePort.SetDmxSource(selectedMode, ChangeDmxSource_onResponse, ChangeDmxSource_onTimeout);
             }
@@ -670,7 +682,7 @@ namespace ViewModels.PortWindow
                     m_donglePort.Dongle.GetPort(2).SetArtnetUniverseNumber((ushort)EditableArtnetUniverseNumber, ChangeArtnetUniverseNumber_onResponse, ChangeArtnetUniverseNumber_onTimeout);
                 }
             }
-            else if (m_donglePort.Dongle.ModelName == DongleModels.B2_Single_Port || m_donglePort.Dongle.ModelName == DongleModels.Mock || m_donglePort.Dongle.ModelName == DongleModels.Title_B2S2 || m_donglePort.Dongle.ModelName == DongleModels.Title_B2S1 || m_donglePort.Dongle.ModelName == DongleModels.D1 || m_donglePort.Dongle.ModelName == DongleModels.D2 || m_donglePort.Dongle.ModelName == DongleModels.D1p || m_donglePort.Dongle.ModelName == DongleModels.D1e || m_donglePort.Dongle.ModelName == DongleModels.A2)
+            else if (m_donglePort.Dongle.ModelName == DongleModels.B2_Single_Port || m_donglePort.Dongle.ModelName == DongleModels.Mock || m_donglePort.Dongle.ModelName == DongleModels.Title_B2S2 || m_donglePort.Dongle.ModelName == DongleModels.Title_B2S1 || IsOwnPortModel)
             {
                 m_donglePort.SetArtnetUniverseNumber((ushort)EditableArtnetUniverseNumber, ChangeArtnetUniverseNumber_onResponse, ChangeArtnetUniverseNumber_onTimeout);
             }
@@ -710,7 +722,7 @@ namespace ViewModels.PortWindow
                     m_donglePort.Dongle.GetPort(2).SetSACNUniverse((ushort)EditableSacnUniverseNumber, ChangeSacnUniverseNumber_onResponse, ChangeSacnUniverseNumber_onTimeout);
                 }
             }
-            else if (m_donglePort.Dongle.ModelName == DongleModels.B2_Single_Port || m_donglePort.Dongle.ModelName == DongleModels.Mock || m_donglePort.Dongle.ModelName == DongleModels.Title_B2S2 || m_donglePort.Dongle.ModelName == DongleModels.Title_B2S1 || m_donglePort.Dongle.ModelName == DongleModels.D1 || m_donglePort.Dongle.ModelName == DongleModels.D2 || m_donglePort.Dongle.ModelName == DongleModels.D1p || m_donglePort.Dongle.ModelName == DongleModels.D1e || m_donglePort.Dongle.ModelName == DongleModels.A2)
+            else if (m_donglePort.Dongle.ModelName == DongleModels.B2_Single_Port || m_donglePort.Dongle.ModelName == DongleModels.Mock || m_donglePort.Dongle.ModelName == DongleModels.Title_B2S2 || m_donglePort.Dongle.ModelName == DongleModels.Title_B2S1 || IsOwnPortModel)
             {
                 m_donglePort.SetSACNUniverse((ushort)EditableSacnUniverseNumber, ChangeSacnUniverseNumber_onResponse, ChangeSacnUniverseNumber_onTimeout);
             }
