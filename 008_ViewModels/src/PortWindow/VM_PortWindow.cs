@@ -262,11 +262,7 @@ namespace ViewModels.PortWindow
                     break;
 
                 case DongleModels.B2_Single_Port:
-                case DongleModels.D1:
-                case DongleModels.D2:
-                case DongleModels.D1p:
-                case DongleModels.D1e:
-                case DongleModels.A2:
+                case DongleModels _ when IsOwnPortModel:
                     // The modes that these models list no item for show as Unassigned.
                     if (m_donglePort.DmxSource == DmxModes.DMX_OFF || m_donglePort.DmxSource == DmxModes.DMX_INPUT || m_donglePort.DmxSource == DmxModes.DMX_STREAM_NOT_AVAILABLE || m_donglePort.DmxSource == DmxModes.UNKNOWN)
                     {
