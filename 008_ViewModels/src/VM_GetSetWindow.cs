@@ -351,13 +351,15 @@ namespace ViewModels
 
 #region Window Buttons
         /// <summary>
-        /// CommitAllSet sends its requests before the close handler is attached. A commit that
-        /// finishes synchronously would raise the success event before CloseWindow is subscribed.
-        /// Each OK press also adds one more subscription.
+        /// A commit with nothing to send, or one that finished synchronously, leaves no pending
+        /// list, so the window closes at once; otherwise it closes when the last reply comes in.
+        /// CloseWindow is subscribed at most once, however often OK is pressed.
         /// </summary>
         public void OkButtonPressed()
         {
             CommitAllSet();
+            if (m_pendingGetSet == null) { CloseWindow(); return; }
+            m_commitAllSetSucceeded -= new Action(this.CloseWindow);
             m_commitAllSetSucceeded += new Action(this.CloseWindow);
         }
 
