@@ -266,8 +266,9 @@ namespace ViewModels
                 m_mainWindowViewModel.NotifyNewDongle(dongleViewModel_.LantevioDongle);
             }
 
-            // This dereferences the argument even when the null check above failed.
-            return dongleViewModel_.LantevioDongle.IsBrowserCompatible;
+            // With nothing picked nothing moves, and COMPATIBLE is the result the caller shows no
+            // message for.
+            return dongleViewModel_ != null ? dongleViewModel_.LantevioDongle.IsBrowserCompatible : VersionCompatibility.COMPATIBLE;
         }
 
         /// <summary>

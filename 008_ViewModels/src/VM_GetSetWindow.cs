@@ -125,8 +125,8 @@ namespace ViewModels
         /// <summary>
         /// This collects every item marked pending and sends its data. Progress starts at 5 and is
         /// driven by UpdateProgressBar from each item's success or failure notification. If nothing
-        /// is pending, progress and the success event are never touched, so an OK press with no
-        /// edits leaves the window open.
+        /// is pending, progress and the success event are never touched and the pending list is
+        /// left null, which OkButtonPressed takes as the sign to close the window at once.
         /// </summary>
         internal void CommitAllSet()
         {
