@@ -154,11 +154,13 @@ namespace Tests
             spot.DMX512StartAddress = 200;
             Assert.True( StandInNetwork.WaitFor( () => moved ) );
             Assert.Equal( 200, StandInDevice( Spot ).StartAddress );
+            Assert.Equal( (ushort?)200, spot.DMX512StartAddress );
 
             moved = null;
             spot.DMX512StartAddress = 0;
             Assert.False( StandInNetwork.WaitFor( () => moved ) );
             Assert.Equal( 200, StandInDevice( Spot ).StartAddress );
+            Assert.Equal( (ushort?)200, spot.DMX512StartAddress );
             StandInNetwork.WaitFor( () => T_RDMAlert.Alerts.FirstOrDefault( a => a.Description == "NACK on PID 0xF0 - NR_DATA_OUT_OF_RANGE" ) );
             moved = null;
             spot.DMX512StartAddress = 1;

@@ -1140,8 +1140,12 @@ namespace Theatre
                                 }
                             case ParameterIdDefines.DMX_START_ADDRESS:
                                 {
-                                    // Invoke our overridden set event:
-                                    InvokeSetAddressSucceeded();
+                                    /* We need to find out what the address was set to; the GET response stores it and invokes our overridden set event. */
+                                    T_RDMCodecData getRequest = T_RDMMessageBuilder.CreateGetRequest(ParameterIdDefines.DMX_START_ADDRESS, m_UID, this.SubDeviceAddress);
+                                    RDMMessageHandler.QueueRDMMessage(m_codec.Encode(getRequest),
+                                                                                RDMRxHandlerFunction,
+                                                                                RDMRxTimeoutHandlerFunction,
+                                                                                false);
                                     break;
                                 }
                             case ParameterIdDefines.IDENTIFY_DEVICE:
