@@ -1139,19 +1139,11 @@ namespace Theatre
                                     break;
                                 }
                             case ParameterIdDefines.DMX_START_ADDRESS:
-                                {
-                                    /* We need to find out what the address was set to; the GET response stores it and invokes our overridden set event. */
-                                    T_RDMCodecData getRequest = T_RDMMessageBuilder.CreateGetRequest(ParameterIdDefines.DMX_START_ADDRESS, m_UID, this.SubDeviceAddress);
-                                    RDMMessageHandler.QueueRDMMessage(m_codec.Encode(getRequest),
-                                                                                RDMRxHandlerFunction,
-                                                                                RDMRxTimeoutHandlerFunction,
-                                                                                false);
-                                    break;
-                                }
                             case ParameterIdDefines.IDENTIFY_DEVICE:
                                 {
-                                    /* We need to find out what this value was set to. */
-                                    T_RDMCodecData getRequest = T_RDMMessageBuilder.CreateGetRequest(ParameterIdDefines.IDENTIFY_DEVICE, m_UID, this.SubDeviceAddress);
+                                    /* We need to find out what this value was set to. The GET response stores
+                                       it, and for DMX_START_ADDRESS invokes our overridden set event. */
+                                    T_RDMCodecData getRequest = T_RDMMessageBuilder.CreateGetRequest((ParameterIdDefines)pidNumber, m_UID, this.SubDeviceAddress);
                                     RDMMessageHandler.QueueRDMMessage(m_codec.Encode(getRequest),
                                                                                 RDMRxHandlerFunction,
                                                                                 RDMRxTimeoutHandlerFunction,
