@@ -995,6 +995,9 @@ namespace LANTEVIO
             SettingSendActionQueue.Enqueue(
                 () =>
                 {
+                    this.dongleSetSetting_onResponse = onResponse_;
+                    this.dongleSetting_onTimeout = onTimeout_;
+
                     try //enter the tcp connection state lock
                     {
                         TcpConnection.rwLockLantevioState.EnterUpgradeableReadLock(); //enter a state where we will decide on reading or writing later
@@ -1029,10 +1032,8 @@ namespace LANTEVIO
                     }
                     finally
                     {
-                        // The restart action releases the line itself, without waiting for a
-                        // reply, because a dongle that restarts drops the connection and may never
-                        // answer. Restart_ResponseHandler also sets the signal if a reply arrives.
-                        this.NotifySettingFinished();
+                        // The line is released once, by Restart_ResponseHandler if a reply arrives,
+                        // or by the timeout handler if the dongle restarts without answering.
                         TcpConnection.rwLockLantevioState.ExitUpgradeableReadLock(); //turn off the read/write.
                     }
                 });
@@ -1043,6 +1044,18 @@ namespace LANTEVIO
         private void Restart_ResponseHandler(byte[] informationReceived_, UInt16 lantevioProtocolVersion_)
         {
             this.NotifySettingFinished();
+
+            Boolean writeSuccess;
+            if (lantevioProtocolVersion_ == 1)
+            {
+                writeSuccess = T_Lantevio1Codec.Decode_AllSetSetting_Response(informationReceived_);
+            }
+            else
+            {
+                writeSuccess = T_Lantevio2Codec.Decode_AllSetSetting_Response(informationReceived_);
+            }
+
+            if (this.dongleSetSetting_onResponse != null) this.dongleSetSetting_onResponse(this, writeSuccess, null);
         }
 
         /// <summary>
