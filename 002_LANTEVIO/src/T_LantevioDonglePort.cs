@@ -265,6 +265,8 @@ namespace LANTEVIO
         {
             // Releases the dongle's setting queue before decoding, so that the next queued setting
             // can proceed even if the decode or the callback throws.
+            var onResponse = this.DonglePortSetting_onResponse;
+            var newValue = this.m_newDmxSourceSettingValue;
             this.Dongle.NotifySettingFinished();
             Console.WriteLine("T_LantevioDonglePort --> SetDmxSource result returned");
             var result = false;
@@ -277,10 +279,10 @@ namespace LANTEVIO
             // change leaves the previous value in place.
             if (result)
             {
-                this.DmxSource = this.m_newDmxSourceSettingValue.DmxSource;
+                this.DmxSource = newValue.DmxSource;
             }
 
-            this.DonglePortSetting_onResponse(this, result);
+            onResponse(this, result);
         }
 
 
@@ -335,6 +337,8 @@ namespace LANTEVIO
 
         private void SetArtnetUniverseNumber_ResponseHandler(byte[] informationReceived_, ushort lantevioProtocolVersion_)
         {
+            var onResponse = this.DonglePortSetting_onResponse;
+            var newValue = this.m_newArtnetUniverseSettingValue;
             this.Dongle.NotifySettingFinished();
             Console.WriteLine("T_LantevioDonglePort --> SetArtnetUniverseNumber result returned");
             var result = false;
@@ -347,13 +351,13 @@ namespace LANTEVIO
             {
                 // Splits the 15-bit universe into its parts. Example: 0x123 gives NetSwitch 1,
                 // SubSwitch 2, and SwIn = SwOut = 3.
-                this.Dongle.SubSwitch = (byte)((m_newArtnetUniverseSettingValue.UniveseNumber & 0x00f0) / 0x10);
-                this.Dongle.NetSwitch = (byte)((m_newArtnetUniverseSettingValue.UniveseNumber & 0xff00) / 0x100);
-                this.SwIn = (byte)(m_newArtnetUniverseSettingValue.UniveseNumber & 0x000f);
-                this.SwOut = (byte)(m_newArtnetUniverseSettingValue.UniveseNumber & 0x000f);
+                this.Dongle.SubSwitch = (byte)((newValue.UniveseNumber & 0x00f0) / 0x10);
+                this.Dongle.NetSwitch = (byte)((newValue.UniveseNumber & 0xff00) / 0x100);
+                this.SwIn = (byte)(newValue.UniveseNumber & 0x000f);
+                this.SwOut = (byte)(newValue.UniveseNumber & 0x000f);
             }
 
-            this.DonglePortSetting_onResponse(this, result);
+            onResponse(this, result);
         }
 
         private DonglePortSettingValue_DmxPriority m_newDmxPrioritySettingValue;
@@ -392,7 +396,7 @@ namespace LANTEVIO
                            // The caller's timeout is reported directly and no response handler is
                            // registered.
                            if (this.Dongle.TcpProtocolVersion == 1)
-                               onTimeout_(this, LantevioTimeoutTypes.Ethernet_Timeout, null);
+                               DonglePortSetting_TimeoutHandler(LantevioTimeoutTypes.Ethernet_Timeout);
                            else
                            {
                                encodedMessage = T_Lantevio2Codec.Encode_DongleSetSetting(LantevioDongleSettingTypes.DMX_PRIORITY, m_newDmxPrioritySettingValue);
@@ -416,6 +420,7 @@ namespace LANTEVIO
 
         private void SetDmxPriority_ResponseHandler(byte[] informationReceived_, ushort lantevioProtocolVersion_)
         {
+            var onResponse = this.DonglePortSetting_onResponse;
             this.Dongle.NotifySettingFinished();
             var result = false;
             if (lantevioProtocolVersion_ == 1)
@@ -423,7 +428,7 @@ namespace LANTEVIO
             else
                 result = T_Lantevio2Codec.Decode_AllSetSetting_Response(informationReceived_);
 
-            this.DonglePortSetting_onResponse(this, result);
+            onResponse(this, result);
         }
 
         private DonglePortSettingValue_DmxRate m_newDmxRateSettingValue;
@@ -474,6 +479,7 @@ namespace LANTEVIO
 
         private void SetDmxRate_ResponseHandler(byte[] informationReceived_, ushort lantevioProtocolVersion_)
         {
+            var onResponse = this.DonglePortSetting_onResponse;
             this.Dongle.NotifySettingFinished();
             var result = false;
             if (lantevioProtocolVersion_ == 1)
@@ -481,7 +487,7 @@ namespace LANTEVIO
             else
                 result = T_Lantevio2Codec.Decode_AllSetSetting_Response(informationReceived_);
 
-            this.DonglePortSetting_onResponse(this, result);
+            onResponse(this, result);
         }
 
         private DonglePortSettingValue_sACNUniverse m_newSAcnUniverseSettingValue;
@@ -503,8 +509,8 @@ namespace LANTEVIO
                        this.Dongle.TcpConnection.rwLockLantevioState.EnterUpgradeableReadLock();
                        if (this.Dongle.TcpConnection.ConnectionState == LantevioConnectionStates.TCP_CONNECTION_ESTABLISHED_HELLO_RESPONSE_RECEIVED)
                        {
-                           // Over TCP with protocol version 1, nothing is sent and neither
-                           // callback is invoked.
+                           // Over TCP with protocol version 1, nothing is sent and the
+                           // timeout is reported.
                            if (this.Dongle.TcpProtocolVersion != 1)
                            {
                                var encodedMessage = T_Lantevio2Codec.Encode_DongleSetSetting(LantevioDongleSettingTypes.sACN_UNIVERSE_NUMBER, m_newSAcnUniverseSettingValue);
@@ -512,6 +518,8 @@ namespace LANTEVIO
                                Console.WriteLine("T_LantevioDonglePort --> SetSACNUniverse sent over LANTEVIO/TCP");
                                this.Dongle.TcpConnection.SendLantevioSetDongleSettingFunction_l(SetSACNUniverse_ResponseHandler, DonglePortSetting_TimeoutHandler, encodedMessage);
                            }
+                           else
+                               DonglePortSetting_TimeoutHandler(LantevioTimeoutTypes.Ethernet_Timeout);
                        }
                        else
                        {
@@ -531,6 +539,8 @@ namespace LANTEVIO
 
         private void SetSACNUniverse_ResponseHandler(byte[] informationReceived_, ushort lantevioProtocolVersion_)
         {
+            var onResponse = this.DonglePortSetting_onResponse;
+            var newValue = this.m_newSAcnUniverseSettingValue;
             this.Dongle.NotifySettingFinished();
             Console.WriteLine("T_LantevioDonglePort --> SetSACNUniverse result returned");
             var result = false;
@@ -543,10 +553,10 @@ namespace LANTEVIO
             {
                 // Writing through SacnUniverseNumber splits the value into the hi and lo bytes and
                 // raises notifications for all three properties.
-                this.SacnUniverseNumber = this.m_newSAcnUniverseSettingValue.universe;
+                this.SacnUniverseNumber = newValue.universe;
             }
 
-            this.DonglePortSetting_onResponse(this, result);
+            onResponse(this, result);
         }
 
         internal int RDMHighPriorityQueueCount
@@ -909,10 +919,11 @@ namespace LANTEVIO
         private void DonglePortSetting_TimeoutHandler(LantevioTimeoutTypes timeoutType_)
         {
             // Frees the setting queue first, as the response handlers also do.
+            var onTimeout = this.DonglePortSetting_onTimeout;
             this.Dongle.NotifySettingFinished();
 
             // Always reports Ethernet_Timeout, whatever timeout type was passed in.
-            this.DonglePortSetting_onTimeout(this, LantevioTimeoutTypes.Ethernet_Timeout);
+            onTimeout(this, LantevioTimeoutTypes.Ethernet_Timeout);
         }
 
     }
