@@ -404,6 +404,12 @@ namespace LANTEVIO
                 }
                 else
                 {
+                    if (tcpReceiverThread != null)
+                    {
+                        m_stopTcpReceiver = true;
+                        tcpReceiverThread.Join();
+                        m_stopTcpReceiver = false;
+                    }
                     if (tcpClient.Connected)
                     {
                         tcpClient.Close();
@@ -1002,7 +1008,7 @@ namespace LANTEVIO
                     m_lantevioCommandNormalCallbackLookupTable[CurrentCount] = onNormalResponseReceived;
                     m_lantevioDonglePortTimeoutLookupTable[CurrentCount] = onTimeout;
                     if ((lantevioOverTcpCommand == LantevioOverTcpCommands.LANTEVIO_TCP_COMMAND_RDM_DISCOVERY) ||
-                        (lantevioOverTcpCommand == LantevioOverTcpCommands.LANTEVIO_TCP_COMMAND_RDM_DISCOVERY_COMPLETE))
+                        (lantevioOverTcpCommand == LantevioOverTcpCommands.LANTEVIO_TCP_COMMAND_RDM_INCREMENTAL_DISCOVERY))
                     {
                         m_lantevioDiscoveryCompleteActionLookupTable[CurrentCount] = onDiscoveryCompleteConfirmation;
                     }
