@@ -287,6 +287,9 @@ namespace LANTEVIO
                                                         dongleLookup.UdpConnection.onTimeoutLookupTable[responseToCount] = null;
                                                     }
 
+                                                    if (onResponseDelegate == null)
+                                                        break;
+
                                                     byte[] bodyBytes;
                                                     if ((messageLength - headerSize) > 0)
                                                     {
@@ -340,6 +343,7 @@ namespace LANTEVIO
                     lock (lock_udpExpectedResponseTables)
                     {
                         expectedResponse.Add(currentCount, DateTime.Now);
+                        udpPacketSent[currentCount] = udpPackedBytes;
                         senderUdpClient.Send(udpPackedBytes, udpPackedBytes.Length);
                     }
                 }
