@@ -90,8 +90,8 @@ namespace LANTEVIO
             }
             else if (dongleSettingType_ == LantevioDongleSettingTypes.DMX_RATE)
             {
-                // GetLantevioDongleSettingType has no branch for the DMX_RATE or
-                // sACN_UNIVERSE_NUMBER bands, so a value decoded from these comes back UNKNOWN.
+                // A value decoded from the DMX_RATE or sACN_UNIVERSE_NUMBER bands is read back
+                // as that kind.
                 return (UInt16)(32000 + RandomAddon);
             }
             else if (dongleSettingType_ == LantevioDongleSettingTypes.sACN_UNIVERSE_NUMBER)
@@ -472,6 +472,14 @@ namespace LANTEVIO
             else if ((value >= 35000) && (value <= 35999))
             {
                 return LantevioDongleSettingTypes.DMX_SOURCE;
+            }
+            else if ((value >= 32000) && (value <= 32999))
+            {
+                return LantevioDongleSettingTypes.DMX_RATE;
+            }
+            else if ((value >= 2000) && (value <= 2999))
+            {
+                return LantevioDongleSettingTypes.sACN_UNIVERSE_NUMBER;
             }
             return LantevioDongleSettingTypes.UNKNOWN;
         }
