@@ -207,12 +207,11 @@ namespace Theatre
         PRODUCT_DETAIL_FOGGER_WATER = 0x0302,
         PRODUCT_DETAIL_CO2 = 0x0303,
         /// <summary>
-        /// These two values carry a high byte of 0x01 even though they sit among the 0x03xx
-        /// atmospheric entries; code that takes the group from the high byte will put them in the
-        /// optics group.
+        /// These two values carry a high byte of 0x03 like the atmospheric entries around them;
+        /// code that takes the group from the high byte will put them in the atmospheric group.
         /// </summary>
-        PRODUCT_DETAIL_LN2 = 0x0130,
-        PRODUCT_DETAIL_BUBBLE = 0x0131,
+        PRODUCT_DETAIL_LN2 = 0x0304,
+        PRODUCT_DETAIL_BUBBLE = 0x0305,
         PRODUCT_DETAIL_FLAME_PROPANE = 0x0306,
         PRODUCT_DETAIL_FLAME_OTHER = 0x0307,
         PRODUCT_DETAIL_OFLECTORY_STIMULATOR = 0x0308,
@@ -364,20 +363,20 @@ namespace Theatre
     public enum SensorUnitPrefixDefines
     {
         /// <summary>
-        /// These labels hold powers of ten by step count, not the usual SI exponents; MILLI is
-        /// labelled 10^-3 but MICRO is labelled 10^-4.
+        /// The negative prefix labels hold the usual SI exponents; MILLI is labelled 10^-3 and
+        /// MICRO is labelled 10^-6.
         /// </summary>
         [Description(" ")]        PREFIX_NONE = 0x00,
         [Description("10^-1")]    PREFIX_DECI = 0x01,
         [Description("10^-2")]    PREFIX_CENTI = 0x02,
         [Description("10^-3")]    PREFIX_MILLI = 0x03,
-        [Description("10^-4")]    PREFIX_MICRO = 0x04, 
-        [Description("10^-5")]    PREFIX_NANO = 0x05,
-        [Description("10^-6")]    PREFIX_PICO = 0x06,
-        [Description("10^-7")]    PREFIX_FEMPTO = 0x07,
-        [Description("10^-8")]    PREFIX_ATTO = 0x08,
-        [Description("10^-9")]    PREFIX_ZEPTO = 0x09,
-        [Description("10^-10")]   PREFIX_YOCTO = 0x0A,
+        [Description("10^-6")]    PREFIX_MICRO = 0x04, 
+        [Description("10^-9")]    PREFIX_NANO = 0x05,
+        [Description("10^-12")]   PREFIX_PICO = 0x06,
+        [Description("10^-15")]   PREFIX_FEMPTO = 0x07,
+        [Description("10^-18")]   PREFIX_ATTO = 0x08,
+        [Description("10^-21")]   PREFIX_ZEPTO = 0x09,
+        [Description("10^-24")]   PREFIX_YOCTO = 0x0A,
         /// <summary>
         /// The positive prefixes start at 0x11, not 0x0B, so bit 0x10 marks a positive exponent and
         /// the low nibble holds the step count, for example 0x13 gives step 3.
@@ -422,10 +421,10 @@ namespace Theatre
         SD_COLOR_CORRECTION     = 0x0208,
         SD_COLOR_SCROLL         = 0x0209,
         /// <summary>
-        /// Its value 0x2010 has a high byte of 0x20 rather than 0x02, so code that takes the
-        /// category from the high byte will not place it under COLOR.
+        /// Its value 0x0210 has a high byte of 0x02, so code that takes the
+        /// category from the high byte will place it under COLOR.
         /// </summary>
-        SD_COLOR_SEMAPHORE      = 0x2010,
+        SD_COLOR_SEMAPHORE      = 0x0210,
 
         // IMAGE ================== 
 	    SD_STATIC_GOBO_WHEEL    = 0x0301,
