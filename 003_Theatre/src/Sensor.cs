@@ -335,22 +335,19 @@ namespace Theatre
                 // -18: units * 10 ^ -18
                 case SensorUnitPrefixDefines.PREFIX_ATTO:
                     {
-                        scaledValue = valueToScale.Value * Math.Pow(10, -18);
-                        scaledValue = Math.Round(scaledValue, 18);
+                        scaledValue = valueToScale.Value / Math.Pow(10, 18);
                         break;
                     }
                 // -21: units * 10 ^ -21
                 case SensorUnitPrefixDefines.PREFIX_ZEPTO:
                     {
-                        scaledValue = valueToScale.Value * Math.Pow(10, -21);
-                        scaledValue = Math.Round(scaledValue, 21);
+                        scaledValue = valueToScale.Value / Math.Pow(10, 21);
                         break;
                     }
                 // -24: units * 10 ^ -24
                 case SensorUnitPrefixDefines.PREFIX_YOCTO:
                     {
-                        scaledValue = valueToScale.Value * Math.Pow(10, -24);
-                        scaledValue = Math.Round(scaledValue, 24);
+                        scaledValue = valueToScale.Value / Math.Pow(10, 24);
                         break;
                     }
                 // 1:  units * 10 ^ 1
