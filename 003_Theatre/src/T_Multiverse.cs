@@ -90,10 +90,11 @@ namespace Theatre
                     foreach (T_RDMDevice device in port.DeviceList)
                     {
                         // The devices are kept in UnconnectedDeviceList, so they still appear in
-                        // AllDevices after their port is gone. The port itself is not taken out of
+                        // AllDevices after their port is gone. The port itself is taken out of
                         // PortList here.
                         UnconnectedDeviceList.Add(device);
                     }
+                    PortList.Remove(port);
                     port.Dispose();
                     // The method returns straight after the match, so the foreach over PortList is
                     // never continued after any change to the port.
@@ -152,8 +153,12 @@ namespace Theatre
                 discoveryCounter++;
             }
             // The callback is stored only after all ports have started. If there are no ports, the
-            // counter stays 0, portDiscoveryComplete never runs and the callback is never invoked.
+            // counter stays 0, portDiscoveryComplete never runs and the callback is invoked here.
             discoveryCallback = callback;
+            if (discoveryCounter == 0)
+            {
+                callback();
+            }
         }
 
 
@@ -170,6 +175,10 @@ namespace Theatre
                 discoveryCounter++;
             }
             discoveryCallback = callback;
+            if (discoveryCounter == 0)
+            {
+                callback();
+            }
         }
 
 /// <summary>
