@@ -18,6 +18,7 @@ namespace Theatre
             public ushort SubDeviceAddress;
             private T_RDMMessageHandler m_RDMMessageHandler;
             private bool m_isWaitingForSetResponse;
+            private bool m_isOverflowInProgress;
             public byte PdlSize;
             public uint ValidMinimum { get; set; }
             public uint ValidMaximum { get; set; }
@@ -543,13 +544,21 @@ namespace Theatre
                                     #endregion
                                     break;
                                 default:
-                                    Data = receivedMessage.ParameterData;
+                                    if (m_isOverflowInProgress && (Data != null))
+                                    {
+                                        Data = Data.Concat(receivedMessage.ParameterData ?? new byte[0]).ToArray();
+                                    }
+                                    else
+                                    {
+                                        Data = receivedMessage.ParameterData;
+                                    }
                                     break;
                             }
 
                             // This must follow the switch so that once-only PIDs stop
                             // re-requesting only after the data is stored. A pending SET is also
                             // completed here when a GET reply comes back first.
+                            m_isOverflowInProgress = false;
                             m_isDataObtainedAtLeastOnce = true;
                             InvokeGetDataSucceeded();
 
@@ -575,11 +584,12 @@ namespace Theatre
                     {
                         if (receivedMessage.ParameterID == this.PidNumber)
                         {
-                            // Overflow chunks are appended to whatever Data already holds. Data
-                            // therefore has to be empty or null when a fresh multi-part read
-                            // begins, or old bytes stay in front.
-                            if ((Data == null) || (Data.Count() == 0))
+                            // Overflow chunks are appended to the earlier chunks of the same read.
+                            // The first chunk of a fresh multi-part read replaces whatever Data
+                            // held before.
+                            if (!m_isOverflowInProgress || (Data == null) || (Data.Count() == 0))
                             {
+                                m_isOverflowInProgress = true;
                                 Data = receivedMessage.ParameterData;
                             }
                             else
@@ -896,7 +906,10 @@ namespace Theatre
                     }
 
                     // Mark parent device as offline
-                    m_parentDevice.MarkDeviceOffline();
+                    if (m_parentDevice != null)
+                    {
+                        m_parentDevice.MarkDeviceOffline();
+                    }
 
                     Console.WriteLine("Theatre::T_PID - Timeout on PID " + ParameterDescription);
                 }
@@ -983,9 +996,8 @@ namespace Theatre
                                 returnString += ConvertToString(this.Data);
                                 break;
                             case DataTypeDefines.DS_BIT_FIELD:
-                                // The bit-field format string is built from the data length in
-                                // bits: 2 bytes give "{0:116}".
-                                returnString += String.Format("{0:1" + (this.Data.Length * 8) + "}", this.Data);
+                                // Each byte is shown as eight bits, most significant bit first.
+                                returnString += String.Join("", this.Data.Select(b => Convert.ToString(b, 2).PadLeft(8, '0')).ToArray());
                                 break;
                             case DataTypeDefines.DS_NOT_DEFINED:
                                 returnString += "Data Type not Defined";
