@@ -230,7 +230,7 @@ namespace Theatre
                     processedPid.CustomSetOptions.Add("Full Off", 0x0000);
                     processedPid.CustomSetOptions.Add("Shutdown", 0x0001);
                     processedPid.CustomSetOptions.Add("Standby", 0x0002);
-                    processedPid.CustomSetOptions.Add("Normal", 0x0003);
+                    processedPid.CustomSetOptions.Add("Normal", 0x00FF);
                     break;
 
                 #endregion
