@@ -1010,6 +1010,10 @@ namespace Theatre
                         case ParameterIdDefines.LANGUAGE_CAPABILITIES:
                             {
                                 T_PID pidVar = FindInPidList((ushort)ParameterIdDefines.LANGUAGE);
+                                if (pidVar == null)
+                                {
+                                    break;
+                                }
                                 foreach (string language in receivedMessage.LANGUAGE_CAPABILITIES)
                                 {
                                     LanguageCodes newLang;
@@ -1749,6 +1753,11 @@ namespace Theatre
                 {
                     try
                     {
+                        if (value == null)
+                        {
+                            dmxAddressPid.Data = null;
+                            return;
+                        }
                         ushort tempValue = (ushort)value;
                         dmxAddressPid.Data = BitConverter.IsLittleEndian ? BitConverter.GetBytes(tempValue).Reverse().ToArray() : BitConverter.GetBytes(tempValue);
                     }
