@@ -176,16 +176,19 @@ namespace Theatre
                 if (m_highPriorityMessageQueue.Count > 0)
                 {
                     m_currentMessage = m_highPriorityMessageQueue.Peek();
-                    m_masterMessageHandler.QueueMessageToPort(m_currentMessage.RdmData, RDMRxHandlerFunction, RDMRxTimeoutHandlerFunction, true);
                     highPriorityIsActiveQueue = true;
+                    m_masterMessageHandler.QueueMessageToPort(m_currentMessage.RdmData, RDMRxHandlerFunction, RDMRxTimeoutHandlerFunction, true);
                 }
                 else if (m_lowPriorityMessageQueue.Count > 0)
                 {
                     m_currentMessage = m_lowPriorityMessageQueue.Peek();
-                    m_masterMessageHandler.QueueMessageToPort(m_currentMessage.RdmData, RDMRxHandlerFunction, RDMRxTimeoutHandlerFunction, false);
                     highPriorityIsActiveQueue = false;
+                    m_masterMessageHandler.QueueMessageToPort(m_currentMessage.RdmData, RDMRxHandlerFunction, RDMRxTimeoutHandlerFunction, false);
                 }
                 m_manualResetEvent.WaitOne();
+                m_isAckTimer = false;
+                m_failOnNextNackBufferFull = false;
+                m_nackBufferFullTimer.Interval = 2000;
             }
         }
 
@@ -297,10 +300,9 @@ namespace Theatre
                 if ((codecData.PortID == (UInt16)ResponseTypeDefines.RESPONSE_TYPE_ACK)  // this is an ACK packet
                     || (codecData.PortID == (UInt16)ResponseTypeDefines.RESPONSE_TYPE_NACK_REASON))
                 {
-                    // The first ACK or NACK after a poll ends the ACK_TIMER phase.
+                    // The first ACK or NACK after a poll stops the ACK_TIMER timer.
                     if (m_isAckTimer)
                     {
-                        m_isAckTimer = false;
                         m_ackTimerTimeoutTimer.Stop();
                     }
                     if (m_currentMessage.CommandClass == CC_Defines.GET_COMMAND
@@ -477,13 +479,16 @@ namespace Theatre
         /// </summary>
         private void DequeueActiveQueue()
         {
-            if (highPriorityIsActiveQueue == true)
+            lock (m_lock)
             {
-                if (m_highPriorityMessageQueue.Count > 0) m_highPriorityMessageQueue.Dequeue();
-            }
-            else
-            {
-                if (m_lowPriorityMessageQueue.Count > 0) m_lowPriorityMessageQueue.Dequeue();
+                if (highPriorityIsActiveQueue == true)
+                {
+                    if (m_highPriorityMessageQueue.Count > 0) m_highPriorityMessageQueue.Dequeue();
+                }
+                else
+                {
+                    if (m_lowPriorityMessageQueue.Count > 0) m_lowPriorityMessageQueue.Dequeue();
+                }
             }
         }
 
