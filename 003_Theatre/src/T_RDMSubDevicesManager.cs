@@ -179,9 +179,10 @@ namespace Theatre
                 // Check that we have an ack response
                 if (receivedMessage.PortID == (byte)ResponseTypeDefines.RESPONSE_TYPE_ACK_TIMER) 
                 {
-                    // An ACK_TIMER reply to discovery is not handled, and this throws into
-                    // whatever invoked the callback.
-                    throw new System.Exception("T_RDMSubDevicesManager::RDMRxHandlerFunction Entered GET:ACK_TIMER");
+                    // An ACK_TIMER reply to discovery is not handled, so it is reported and
+                    // discovery moves on to the next address.
+                    RaiseAlertForInvalidResponse();
+                    FindNextSubDevice();
                 }
                 else if (receivedMessage.PortID == (byte)ResponseTypeDefines.RESPONSE_TYPE_ACK ||
                            receivedMessage.PortID == (byte)ResponseTypeDefines.RESPONSE_TYPE_ACK_OVERFLOW) 
