@@ -488,7 +488,7 @@ namespace Theatre
     public enum DeviceCategoryGroup
     {
         [Description("Fixture")]
-        FIXTURE = 0x00,
+        FIXTURE = 0x01,
         /// <summary>
         /// This Description is user-visible text and is spelled as it stands.
         /// </summary>
