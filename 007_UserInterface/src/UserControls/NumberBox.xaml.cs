@@ -22,8 +22,9 @@ namespace UserControls
         {
             InitializeComponent();
 
-            //Add callback to IsReadOnly property change
-            IsReadOnlyPropertyDescriptor.AddValueChanged(this, OnIsReadOnlyPropertyChanged);
+            //Add callback to IsReadOnly property change while loaded
+            this.Loaded += NumberBox_Loaded;
+            this.Unloaded += NumberBox_Unloaded;
 
             //Set bindings of read only textboxes
             Binding BIND_MinNumberTextblock = new Binding("MinNumber");
@@ -38,9 +39,21 @@ namespace UserControls
         }
 
 
+        private void NumberBox_Loaded(object sender, RoutedEventArgs e)
+        {
+            IsReadOnlyPropertyDescriptor.RemoveValueChanged(this, OnIsReadOnlyPropertyChanged);
+            IsReadOnlyPropertyDescriptor.AddValueChanged(this, OnIsReadOnlyPropertyChanged);
+            OnIsReadOnlyPropertyChanged(this, EventArgs.Empty);
+        }
+
+        private void NumberBox_Unloaded(object sender, RoutedEventArgs e)
+        {
+            IsReadOnlyPropertyDescriptor.RemoveValueChanged(this, OnIsReadOnlyPropertyChanged);
+        }
+
         /// <summary>
-        /// Keeps the plus and minus buttons hidden while read only. It fires only on change, so the
-        /// initial false keeps the default Visible.
+        /// Keeps the plus and minus buttons hidden while read only. It runs on change and when the
+        /// control is loaded, so the value set while unloaded is applied.
         /// </summary>
         private void OnIsReadOnlyPropertyChanged(object sender, EventArgs e)
         {
