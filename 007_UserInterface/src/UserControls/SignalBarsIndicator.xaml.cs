@@ -12,13 +12,13 @@ namespace UserControls
     public partial class SignalBarsIndicator : UserControl
     {
         /// <summary>
-        /// The owner type given here is PatchWindow_DevicePart, not this control. The descriptor
+        /// The owner type given here is this control, SignalBarsIndicator. The descriptor
         /// lookup in the constructor passes the same type, so the two must be changed together.
         /// </summary>
         public static readonly DependencyProperty PartPositionProperty =
         DependencyProperty.Register("PartPosition",
         typeof(PartPositions),
-        typeof(PatchWindow_DevicePart));
+        typeof(SignalBarsIndicator));
 
         public PartPositions PartPosition
         {
@@ -30,7 +30,7 @@ namespace UserControls
         {
             InitializeComponent();
 
-            System.ComponentModel.DependencyPropertyDescriptor DPD = System.ComponentModel.DependencyPropertyDescriptor.FromProperty(PartPositionProperty, typeof(PatchWindow_DevicePart));
+            System.ComponentModel.DependencyPropertyDescriptor DPD = System.ComponentModel.DependencyPropertyDescriptor.FromProperty(PartPositionProperty, typeof(SignalBarsIndicator));
             DPD.AddValueChanged(this, OnPartPositionPropertyChanged);
             // Runs the handler once by hand so the visibility matches the starting value before
             // any change arrives. The handler ignores its arguments, so nulls are fine.
