@@ -120,17 +120,16 @@ namespace UserInterface
         }
 
         /// <summary>
-        /// Runs on every KeyDown, not only Enter. The source update comes first, so the bound value
-        /// is current before onCommit is raised. Text must carry a binding for the update call to
-        /// find an expression.
+        /// Runs on every KeyDown, but only Enter updates the source. The update comes first, so the
+        /// bound value is current before onCommit is raised. Text must carry a binding for the
+        /// update call to find an expression.
         /// </summary>
         void EnterToCommitTextbox_KeyDown(object sender, KeyEventArgs e)
         {
-            //force an update in the source. But if there is an error it will be stil shown
-            BindingOperations.GetBindingExpressionBase(this, TextBox.TextProperty).UpdateSource();
-
             if (e.Key == Key.Return)
             {
+                //force an update in the source. But if there is an error it will be stil shown
+                BindingOperations.GetBindingExpressionBase(this, TextBox.TextProperty).UpdateSource();
                 // Commit is raised before focus leaves, so handlers run while this control still
                 // has focus.
                 RaiseOnCommit();
@@ -142,6 +141,7 @@ namespace UserInterface
             //until the user presses enter.
             if (e.Key == Key.Escape)
             {
+                BindingOperations.GetBindingExpressionBase(this, TextBox.TextProperty).UpdateTarget();
                 MoveFocus(new TraversalRequest(FocusNavigationDirection.Next));
             }
         }
