@@ -121,7 +121,7 @@ namespace UserInterface
             // and nothing changes.
             Transform transformToPlaceholder = (Transform)TransformToDescendant(Placeholder);
 
-            if (transformToPlaceholder == Transform.Identity)
+            if (transformToPlaceholder.Value.IsIdentity)
                 return;
 
             Transform existing = RenderTransform;
