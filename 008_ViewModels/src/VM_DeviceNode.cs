@@ -25,7 +25,7 @@ namespace ViewModels
             set
             {
                 m_device = value;
-                if (m_device.IsOnline) { DevicePropertyChanged(null, new PropertyChangedEventArgs("IsOnline")); }
+                if (m_device.IsOnline) { DevicePropertyChanged(null, new PropertyChangedEventArgs("IsReady")); }
                 else { m_device.PropertyChanged += DevicePropertyChanged; }
             }
         }
