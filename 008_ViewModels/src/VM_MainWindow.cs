@@ -93,6 +93,7 @@ namespace ViewModels
                 case NotifyCollectionChangedAction.Remove:
                     foreach (object oldItem in e_.OldItems)
                     {
+                        RemoveLineLink((ITraversableTreeNode)oldItem);
                         RecursiveProcessRemoveFromTree((ITraversableTreeNode)oldItem);
                     }
 
@@ -103,7 +104,20 @@ namespace ViewModels
                         ITraversableTreeNode traversableNode;
                         if (m_ChildrenNodeToNodeMapping.TryGetValue((ObservableCollection<ITraversableTreeNode>)sender_, out traversableNode))
                         { 
-                            RecursiveProcessRemoveFromTree(traversableNode);
+                            List<ITraversableTreeNode> oldChildren = new List<ITraversableTreeNode>();
+                            foreach (KeyValuePair<ITraversableTreeNode, VM_LineLink> entry in m_nodeToLineLinkMapping)
+                            {
+                                if (ReferenceEquals(entry.Value.ParentNode, traversableNode))
+                                {
+                                    oldChildren.Add(entry.Key);
+                                }
+                            }
+
+                            foreach (ITraversableTreeNode oldChild in oldChildren)
+                            {
+                                RemoveLineLink(oldChild);
+                                RecursiveProcessRemoveFromTree(oldChild);
+                            }
                         }
                         else
                         {
@@ -120,6 +134,16 @@ namespace ViewModels
                 case NotifyCollectionChangedAction.Move:
                 default:
                     return;
+            }
+        }
+
+        private void RemoveLineLink(ITraversableTreeNode node_)
+        {
+            VM_LineLink lineLinkToDelete;
+            if (m_nodeToLineLinkMapping.TryGetValue(node_, out lineLinkToDelete))
+            {
+                m_lineLinkNodes.Remove(lineLinkToDelete);
+                m_nodeToLineLinkMapping.Remove(node_);
             }
         }
 
