@@ -169,6 +169,7 @@ namespace ViewModels
             #region Remove all references to existing devices from the view
             // Each device is removed from the grid before anything is drawn, so redrawing after an
             // auto-patch never leaves stale parts behind.
+            UnpatchedDevices.Clear();
             foreach(IDMXAddressable device in m_port.AllDevices)
             {
                 RemovePatchedDeviceFromView(device);
@@ -265,7 +266,7 @@ namespace ViewModels
                     index++;
                     // If the grabbed part is not found in any channel, the grid and the part
                     // disagree, which is treated as an internal fault.
-                    if(index >= 512)
+                    if(!found && index >= 512)
                     {
                         throw new ProgrammersFaultException("Alex, you made some stupid programming mistake");
                     }
@@ -322,7 +323,7 @@ namespace ViewModels
                 // 5-channel device on channel 20 gives start 18 and end 22.
                 int start = channel_.ChannelNumber - m_deviceSelectChannel + 1;
                 int end = channel_.ChannelNumber + m_deviceToMove.DMX512Footprint - m_deviceSelectChannel;
-                if(start < 0)
+                if(start < 1)
                 {
                     start = 1;
                     end = start + m_deviceToMove.DMX512Footprint - 1;
@@ -588,7 +589,7 @@ namespace ViewModels
             int index = device_.DMX512StartAddress.Value - 1;
             int end = index + device_.DMX512Footprint;
             int height = -1;
-            for (int i = index; i < end; i++)
+            for (int i = index; i >= 0 && i < end; i++)
             {
                 height = FindDeviceHeightInChannel(device_, (ushort)i);
                 if (height > -1)
@@ -626,7 +627,17 @@ namespace ViewModels
         {
             RemovePatchedDeviceFromView(device_);
             // The device is drawn in pending colours and then immediately recoloured as confirmed.
-            DrawDeviceAtLocation(device_.DMX512StartAddress.Value, device_.DMX512StartAddress.Value + device_.DMX512Footprint - 1, device_, true);
+            if (device_.DMX512StartAddress.Value == 0)
+            {
+                if (!UnpatchedDevices.Contains(device_))
+                {
+                    UnpatchedDevices.Add(device_);
+                }
+            }
+            else
+            {
+                DrawDeviceAtLocation(device_.DMX512StartAddress.Value, device_.DMX512StartAddress.Value + device_.DMX512Footprint - 1, device_, true);
+            }
             ColourPatchedDevice(device_);
         }
         public bool IsSettingAddress {get; private set;}
