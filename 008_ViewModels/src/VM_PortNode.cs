@@ -286,9 +286,10 @@ namespace ViewModels
                     {
                     	if (!device.IsProxy)
                     	{
-                    		// Nodes made here get no ParentNode, unlike those added in the Add
-                    		// case below.
+                    		// Nodes made here get this node as ParentNode, like those added in
+                    		// the Add case below.
                     		VM_DeviceNode node = new VM_DeviceNode(device);
+                    		node.ParentNode = this;
                         	m_childrenNodes.Add(node);
                     	}
                     }
@@ -351,6 +352,7 @@ namespace ViewModels
                     	if (!device.IsProxy)
                     	{
                     		VM_DeviceNode node = new VM_DeviceNode(device);
+                    		node.ParentNode = this;
                         	m_childrenNodes.Add(node);
                     	}
                     }
