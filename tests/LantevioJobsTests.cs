@@ -99,8 +99,10 @@ namespace Tests
             Assert.True( network.StandIn.FirmwareUpdateMode );
 
             int restarts = network.StandIn.Restarts;
-            dongle.Restart( null, null );
+            bool? restartAnswered = null;
+            dongle.Restart( ( d, ok, info ) => restartAnswered = ok, t => restartAnswered = false );
             StandInNetwork.WaitFor( () => network.StandIn.Restarts == restarts + 1 );
+            Assert.False( StandInNetwork.WaitFor( () => restartAnswered ) );
         }
 
         [Fact]

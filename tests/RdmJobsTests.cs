@@ -28,6 +28,11 @@ namespace Tests
             Assert.Equal( 8, rack.DMX512Footprint );
             Assert.Equal( (ushort?)10, rack.DMX512StartAddress );
             Assert.Equal( "Device Model ID: 0101", System.Text.Encoding.ASCII.GetString( spot.FindInPidList( (ushort)ParameterIdDefines.DEVICE_MODEL_DESCRIPTION ).Data ) );
+
+            var rediscovered = new ManualResetEvent( false );
+            network.RdmPort.IncrementalDiscoverRdmDevices( () => rediscovered.Set() );
+            Assert.True( rediscovered.WaitOne( 5000 ) );
+            Assert.Equal( 4, network.RdmPort.AllDevices.Count );
         }
     
         const ulong Spot = 0x7FF000000101, Rack = 0x7FF000000202;
