@@ -460,7 +460,7 @@ namespace Theatre
             {
                 EventHandler handler = GetDataSucceeded;
 
-                if (PidNumber == 0x8040)
+                if (PidNumber == (ushort)ParameterId.ACNW_40_SIGNAL_STRENGTH)
                 {
                     if (handler != null)
                         handler(this, null);

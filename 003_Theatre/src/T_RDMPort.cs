@@ -172,7 +172,7 @@ namespace Theatre
 
                         case T_PollState.WIRELESS_SOLUTIONS:
                             //Get Signal to noise ratio
-                            T_PID signalTonoise = dev.FindInPidList((ushort)0x8040);
+                            T_PID signalTonoise = dev.FindInPidList((ushort)ParameterId.ACNW_40_SIGNAL_STRENGTH);
                             if (signalTonoise != null)
                                 signalTonoise.GetData(false);
 

@@ -81,14 +81,14 @@ namespace ViewModels
         private IGetSetItem m_wsSignalStrengthPid; 
 
         /// <summary>
-        /// Scans the supported list for the PID number 32832 and keeps the first match; with no
-        /// match nothing is subscribed and the strength stays 0.
+        /// Scans the supported list for the ACNW_40_SIGNAL_STRENGTH PID and keeps the first match;
+        /// with no match nothing is subscribed and the strength stays 0.
         /// </summary>
         private void SetupWSSignalStrengthDataNotification()
         {
             foreach (IGetSetItem pid in Device.SupportedPidsList)
             {
-                if (pid.PidNumber == 32832)
+                if (pid.PidNumber == (ushort)ParameterId.ACNW_40_SIGNAL_STRENGTH)
                 {
                     m_wsSignalStrengthPid = pid;
                     break;
