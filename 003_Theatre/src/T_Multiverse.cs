@@ -71,7 +71,7 @@ namespace Theatre
         public T_RDMPort CreateNewPort()
         {
             T_RDMPort port = new T_RDMPort();
-            (PortList as ICollection<T_RDMPort>).Add(port);
+            PortList.Add(port);
             return port;
         }
 

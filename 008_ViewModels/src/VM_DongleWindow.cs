@@ -478,7 +478,7 @@ namespace ViewModels
                 NotifyPropertyChanged("EditableSelectedComboBoxIpMode");
 
                 // The address fields are editable only in MANUAL mode.
-                this.IsIpAddrSettingsEditable = ((LantevioDongleIpAddressModes)m_editableSelectedComboBoxIpMode.Tag == LantevioDongleIpAddressModes.MANUAL_IP) ? true : false;
+                this.IsIpAddrSettingsEditable = ((LantevioDongleIpAddressModes)m_editableSelectedComboBoxIpMode.Tag == LantevioDongleIpAddressModes.MANUAL_IP);
                 // This passes the enum name, so the switch in IpMode matches only if the enum
                 // names equal its case labels; any other name shows "Unknown".
                 this.IpMode = ((LantevioDongleIpAddressModes)EditableSelectedComboBoxIpMode.Tag).ToString();

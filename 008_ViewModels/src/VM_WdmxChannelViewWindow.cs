@@ -207,7 +207,7 @@ namespace ViewModels
 				// 10 is bit 2 of byte 3.
 				int bitMask = (0x01 << (whichChannel % 8));
 				int intResult = (m_activeChannelPID.Data[(whichChannel / 8) + SkipOffsetOfActiveChannel] & bitMask);
-				Channels24Ghz[whichChannel].IsChannelActive = intResult != 0 ? true : false;
+				Channels24Ghz[whichChannel].IsChannelActive = intResult != 0;
 			}
         }
         private void GetChannelDataFor58GHz()
@@ -217,7 +217,7 @@ namespace ViewModels
 				int bitMask = (0x01 << (whichChannel % 8));
 				// The 5.8GHz bits start 11 bytes further on, at byte 13.
 				int intResult = m_activeChannelPID.Data[(whichChannel / 8) + SkipOffsetOfActiveChannel + 11] & bitMask;
-				Channels58Ghz[whichChannel].IsChannelActive = intResult != 0 ? true : false;
+				Channels58Ghz[whichChannel].IsChannelActive = intResult != 0;
 			}
         }
 		private void GetFrequencyMode()
