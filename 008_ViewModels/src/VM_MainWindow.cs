@@ -204,13 +204,7 @@ namespace ViewModels
 
             foreach (ITraversableTreeNode device in startingNode_.ChildrenNodes)
             {
-                VM_LineLink lineLinkToDelete;
-                if (m_nodeToLineLinkMapping.TryGetValue(device, out lineLinkToDelete))
-                {
-                    m_lineLinkNodes.Remove(lineLinkToDelete);
-                    m_nodeToLineLinkMapping.Remove(device);
-                }
-
+                RemoveLineLink(device);
                 RecursiveProcessRemoveFromTree(device);
             }
         }
