@@ -610,6 +610,7 @@ namespace Theatre
                     // RESPONSE_TYPE_NACK_REASON
                     else if (receivedMessage.PortID == 2)
                     {
+                        m_isOverflowInProgress = false;
                         InvokeGetDataFailed();
                         Console.WriteLine("Theatre::T_PID - RDMRxHandlerFunction report NACK on GET: " + ParameterDescription + "(" + String.Format("{0:X4}", PidNumber) + ")");
                     }
@@ -891,6 +892,8 @@ namespace Theatre
                 /// </summary>
                 public void RDMRxTimeoutHandlerFunction(LantevioTimeoutTypes timeoutType, object information)
                 {
+                    // A read that ends here leaves no earlier parts for the next one to join.
+                    m_isOverflowInProgress = false;
                     if (m_isWaitingForSetResponse)
                     {
                         m_isWaitingForSetResponse = false;
