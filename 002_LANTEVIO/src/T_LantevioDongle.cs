@@ -1043,6 +1043,7 @@ namespace LANTEVIO
 
         private void Restart_ResponseHandler(byte[] informationReceived_, UInt16 lantevioProtocolVersion_)
         {
+            var onResponse = this.dongleSetSetting_onResponse;
             this.NotifySettingFinished();
 
             Boolean writeSuccess;
@@ -1055,7 +1056,7 @@ namespace LANTEVIO
                 writeSuccess = T_Lantevio2Codec.Decode_AllSetSetting_Response(informationReceived_);
             }
 
-            if (this.dongleSetSetting_onResponse != null) this.dongleSetSetting_onResponse(this, writeSuccess, null);
+            if (onResponse != null) onResponse(this, writeSuccess, null);
         }
 
         /// <summary>

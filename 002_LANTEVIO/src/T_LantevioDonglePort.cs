@@ -393,8 +393,8 @@ namespace LANTEVIO
                        if (this.Dongle.TcpConnection.ConnectionState == LantevioConnectionStates.TCP_CONNECTION_ESTABLISHED_HELLO_RESPONSE_RECEIVED)
                        {
                            // Over TCP with protocol version 1, the priority setting is not sent.
-                           // The caller's timeout is reported directly and no response handler is
-                           // registered.
+                           // The timeout handler frees the setting queue and reports the caller's
+                           // timeout at once; no response handler is registered.
                            if (this.Dongle.TcpProtocolVersion == 1)
                                DonglePortSetting_TimeoutHandler(LantevioTimeoutTypes.Ethernet_Timeout);
                            else
