@@ -132,6 +132,10 @@ namespace Tests
         {
             T_RDMPort port = network.RdmPort;
             T_RDMDevice spot = Device( Spot );
+            // The port polls its devices again once its dongle has reconnected.
+            LANTEVIO.T_LantevioAgent.MarkDongleAsInactive( network.Dongle );
+            StandInNetwork.WaitFor( () => port.PortConnectionStatus == ConnectionState.DISCONNECTED );
+            StandInNetwork.WaitFor( () => network.ConnectedDongle );
 
             byte[] levels = new byte[ 512 ];
             levels[ StandInDevice( Spot ).StartAddress - 1 ] = 255;

@@ -555,7 +555,7 @@ namespace Theatre
 
         private void UpdatePollingStatus()
         {
-            if (this.PortConnectionStatus != ConnectionState.DISCONNECTED)
+            if (this.PortConnectionStatus == ConnectionState.DISCONNECTED)
             {
                 if (this.m_pollingTimer.Enabled)
                     this.m_pollingTimer.Stop();
