@@ -130,23 +130,26 @@ namespace ViewModels
         /// </summary>
         internal void CommitAllSet()
         {
-            m_pendingGetSet = new List<VM_GetSetWindow_Item>();
-            foreach (VM_GetSetWindow_Item item in this.Items)
+            lock (m_lock)
             {
-                if (item.IsGetSetPending)
+                m_pendingGetSet = new List<VM_GetSetWindow_Item>();
+                foreach (VM_GetSetWindow_Item item in this.Items)
                 {
-                    m_pendingGetSet.Add(item);
+                    if (item.IsGetSetPending)
+                    {
+                        m_pendingGetSet.Add(item);
+                    }
                 }
-            }
 
-            if (m_pendingGetSet.Count > 0)
-            {
-                this.CommitAllSetPercentageDone = 5;
-            }
-            else
-            {
-                m_pendingGetSet = null;
-                return;
+                if (m_pendingGetSet.Count > 0)
+                {
+                    this.CommitAllSetPercentageDone = 5;
+                }
+                else
+                {
+                    m_pendingGetSet = null;
+                    return;
+                }
             }
 
             // The requests go out from a copy of the list, because a synchronous reply reaches
@@ -162,7 +165,12 @@ namespace ViewModels
             {
                 // Handlers are attached only for this commit and are detached by whichever
                 // notification arrives first, so each item reports progress at most once per
-                // commit.
+                // commit. Handlers left from an earlier commit still in progress are taken off
+                // first, so none is attached twice.
+                item.GetSucceededNotification    -= new EventHandler(this.GetSucceeded);
+                item.GetFailedNotification       -= new EventHandler(this.GetFailed);
+                item.SetSucceededNotification    -= new EventHandler(this.SetSucceeded);
+                item.SetFailedNotification       -= new EventHandler(this.SetFailed);
                 item.GetSucceededNotification    += new EventHandler(this.GetSucceeded);
                 item.GetFailedNotification       += new EventHandler(this.GetFailed);
                 item.SetSucceededNotification    += new EventHandler(this.SetSucceeded);
@@ -181,6 +189,12 @@ namespace ViewModels
         {
             lock (m_lock)
             {
+                // A reply left from an earlier commit, for an item this commit doesn't wait for,
+                // or after the commit has finished, moves nothing.
+                if (m_pendingGetSet == null || !m_pendingGetSet.Contains(item_))
+                {
+                    return;
+                }
                 int count = m_pendingGetSet.Count;
                 if (count > 1)
                 {
@@ -194,8 +208,7 @@ namespace ViewModels
                     this.RefreshAllData();
                     this.CommitAllSetPercentageDone = 100;
                     this.InvokeCommitAllSetSucceeded();
-                    // Clearing the list marks the commit as finished. A reply that arrives after
-                    // this point would find m_pendingGetSet null.
+                    // Clearing the list marks the commit as finished.
                     m_pendingGetSet = null;
                 }
             }
