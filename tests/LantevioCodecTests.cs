@@ -31,6 +31,34 @@ namespace Tests
             Assert.Equal( "SN00000042", announce.SerialNumber );
         }
 
+        [Fact]
+        public void Dongle_info_keeps_the_mac_address_apart_from_the_uid_and_reads_each_field_from_its_own_bytes()
+        {
+            byte[] v2 = new byte[ 116 ];
+            v2[ 1 ] = 0x94; v2[ 2 ] = 0x70;                                   // dongle info, 38000
+            new byte[] { 2, 0, 0, 0, 0, 1 }.CopyTo( v2, 0x30 );
+            new byte[] { 0x7F, 0xF0, 0, 0, 1, 1 }.CopyTo( v2, 0x36 );
+            Encoding.ASCII.GetBytes( "A1" ).CopyTo( v2, 0x40 );
+            var a1 = (DongleSettingValue_A1DongleInfo)T_Lantevio2Codec.Decode_DongleGetSetting_Response( v2, DongleModels.A1 );
+            var d2 = (DongleSettingValue_D1D2DongleInfo)T_Lantevio2Codec.Decode_DongleGetSetting_Response( v2, DongleModels.D2 );
+
+            byte[] v1 = new byte[ 118 ];
+            Encoding.ASCII.GetBytes( "38000" ).CopyTo( v1, 0 );
+            new byte[] { 2, 0, 0, 0, 0, 1 }.CopyTo( v1, 54 );
+            new byte[] { 0x7F, 0xF0, 0, 0, 1, 1 }.CopyTo( v1, 61 );
+            v1[ 99 ] = 3;                                                     // net switch
+            v1[ 117 ] = (byte)LantevioDongleIpAddressModes.DHCP_ASSIGNED;
+            var v1A1 = (DongleSettingValue_A1DongleInfo)T_Lantevio1Codec.Decode_DongleGetSetting_Response( v1, DongleModels.A1 );
+            var v1D2 = (ICommonDongleInfo)T_Lantevio1Codec.Decode_DongleGetSetting_Response( v1, DongleModels.D2 );
+
+            foreach( ICommonDongleInfo info in new ICommonDongleInfo[] { a1, d2, v1A1, v1D2 } )
+                Assert.Equal( "020000000001", info.MacAddress.ToString() );
+            Assert.Equal( "7FF000000101", d2.Uid.ToString() );
+            Assert.Equal( "A1\0\0\0", Encoding.ASCII.GetString( a1.modelName ) );
+            Assert.Equal( 3, v1A1.NetSwitch );
+            Assert.Equal( LantevioDongleIpAddressModes.DHCP_ASSIGNED, v1A1.IpMode );
+        }
+
         [Theory]
         [InlineData( "D1", DongleModels.D1, 2, 1 )]
         [InlineData( "D2", DongleModels.D2, 4, 2 )]

@@ -68,7 +68,7 @@ namespace LANTEVIO
 
         public System.UInt16 desiredProtocolVer;
         public System.UInt16 deviceBrand;
-        public System.UInt16 modelName;
+        public System.Byte[] modelName;
         public PhysicalAddress Uid;
         public System.Byte[] AttachedUid;
 

@@ -660,6 +660,7 @@ namespace LANTEVIO
 
                 output.MacAddress = new System.Net.NetworkInformation.PhysicalAddress(macAdd);
 
+                macAdd = new byte[6];
                 for (int a = 61; a < 67; a++)
                 {
                     macAdd[a - 61] = input_[a];
@@ -689,7 +690,7 @@ namespace LANTEVIO
                 output.ArtnetToDmx_UniverseNumber = (ushort)((output.NetSwitch << 8) + (output.SubSwitch << 4) + output.SwOut);
                 output.DmxToArtnet_UniverseNumber = (ushort)((output.NetSwitch << 8) + (output.SubSwitch << 4) + output.SwIn);
 
-                output.IpMode = (LantevioDongleIpAddressModes)input_[99];
+                output.IpMode = (LantevioDongleIpAddressModes)input_[117];
 
                 output.AttachedUid = new byte[6];
 
@@ -783,6 +784,7 @@ namespace LANTEVIO
 
                 output.MacAddress = new System.Net.NetworkInformation.PhysicalAddress(macAdd);
 
+                macAdd = new byte[6];
                 for (int a = 61; a < 67; a++)
                 {
                     macAdd[a - 61] = input_[a];

@@ -421,6 +421,7 @@ namespace LANTEVIO
                 address[m - 0x30] = input_[m];
             }
             info.MacAddress = new PhysicalAddress(address);
+            address = new byte[6];
             for (int n = 0x36; n < 60; n++)
             {
                 address[n - 0x36] = input_[n];
@@ -428,10 +429,10 @@ namespace LANTEVIO
             info.Uid = new PhysicalAddress(address);
             info.desiredProtocolVer = BigEndianBitConverter.ToUInt16(input_, 60);
             info.deviceBrand = BigEndianBitConverter.ToUInt16(input_, 0x3e);
-            // This loop leaves only the byte at index 4 in modelName, the last one it copies.
+            info.modelName = new byte[5];
             for (int num3 = 0x40; num3 < 0x45; num3++)
             {
-                info.modelName = input_[num3 - 0x40];
+                info.modelName[num3 - 0x40] = input_[num3];
             }
             string str = "";
             for (int num4 = 0; num4 < 10; num4++)
@@ -528,6 +529,7 @@ namespace LANTEVIO
                 address[m] = input_[m + 0x30];
             }
             info.MacAddress = new PhysicalAddress(address);
+            address = new byte[6];
             for (int n = 0; n < 6; n++)
             {
                 address[n] = input_[n + 0x36];
