@@ -440,7 +440,7 @@ namespace Theatre
         {
             //Build tree message and encode
             T_RDMCodecData message = T_RDMMessageBuilder.CreateGetRequest(ParameterIdDefines.SENSOR_VALUE, m_deviceUid, m_subDeviceAddress);
-            message.SENSOR_DEFINITION_NUMBER_REQUESTED = this.SensorNumber;
+            message.SENSOR_VALUE = this.SensorNumber;
             var packedMessage = m_codec.Encode(message);
             m_RDMMessageHandler.QueueRDMMessage(packedMessage, RDMRxHandlerFunction, RDMRxTimeoutHandlerFunction, false);
         }
@@ -453,7 +453,7 @@ namespace Theatre
             //Build tree message and encode
             T_RDMCodecData message = T_RDMMessageBuilder.CreateSetRequest(ParameterIdDefines.SENSOR_VALUE, m_deviceUid, m_subDeviceAddress);
             // A SET on SENSOR_VALUE asks the device to reset this sensor's stored values.
-            message.SENSOR_DEFINITION_NUMBER_REQUESTED = SensorNumber;
+            message.SENSOR_VALUE = SensorNumber;
             byte[] packedMessage = m_codec.Encode(message);
 
             m_RDMMessageHandler.QueueRDMMessage( packedMessage,

@@ -245,15 +245,11 @@ namespace Theatre
                 return SENSOR_DEFINITION;
             }
         }
-        /// <summary>
-        /// Returns SENSOR_DEFINITION_NUMBER_REQUESTED, not SENSOR_VALUE, so a sensor-value request
-        /// carries the sensor number last decoded from a definition reply.
-        /// </summary>
         byte m_SENSOR_VALUE_GET
         {
             get
             {
-                return SENSOR_DEFINITION_NUMBER_REQUESTED;
+                return SENSOR_VALUE;
             }
         }
 
