@@ -91,7 +91,8 @@ namespace Theatre
                 T_RDMDevice dev = DeviceList[m_pollingDeviceIndex];
                 // A device that still has queued messages is skipped so polls don't pile up behind
                 // pending traffic. The final else branch still advances the index, so one busy
-                // device never stalls the rotation.
+                // device never stalls the rotation; like every move to the next device, it starts
+                // that device at the presence stage.
                 if (dev.IsReady && !dev.IsHalted && dev.IsOnline && !dev.RDMMessageHandler.ItemsOnQueue)
                 {
                     switch (this.m_pollState)
@@ -197,9 +198,13 @@ namespace Theatre
                     //Update Device Alive Status
                     dev.UpdateDeviceAlive();
                     m_pollingDeviceIndex++;
+                    this.m_pollState = T_PollState.DEVICE_PRESENCE;
                 }
                 else
+                {
                     m_pollingDeviceIndex++;
+                    this.m_pollState = T_PollState.DEVICE_PRESENCE;
+                }
                 
                            
             }
