@@ -565,8 +565,9 @@ namespace ViewModels.PortWindow
         }
         private void m_donglePendingRestartTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
-            // Stopped so the restart wait ends the apply only once.
-            m_donglePendingRestartTimer.Stop();
+            // The timer that fired is stopped, so each restart wait ends the apply only once, even
+            // when a later reply has put a newer timer in the field.
+            ((Timer)sender).Stop();
             ApplyChangesProgressPercentage = 100; //This is the last increment
             m_pendingApplyChangesCount = 0; // Guard against duplicate responses so gratuitous apply button clicks don't happen
             IsApplyButtonEnabled = true;
